@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using DataEntityLayer;
 using DALFS;
-using DataEntityLayer.DS_Main;
+using static DataEntityLayer.DS_Main;
 
 namespace BussinessLogicForwardLayer
 {

@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 
 using DataEntityLayer;
 using DALFS;
+using Word = Microsoft.Office.Interop.Word;
 
 
 namespace BussinessLogicForwardLayer
@@ -50,7 +51,7 @@ namespace BussinessLogicForwardLayer
 
             DelNotifyHadith delNotifyHadith = delegate(DataEntityLayer.Hadith currentHadith)
             {
-                Sanad.AddSanadClusterAhadithToDisplay(currentHadith, dthadeth: dthadeth);
+                Sanad.AddSanadClusterAhadithToDisplay(currentHadith, null, dthadeth);
             };
 
             DataFile.ReadTBXRecordsByOffsets(DataPath.HadithTBX, totalOFFSETS.ToArray(), null, delNotifyHadith);
@@ -72,7 +73,7 @@ namespace BussinessLogicForwardLayer
                 if (!listUniqueBHIDs.Contains(currentHadith.ToString()))
                 {
                     listUniqueBHIDs.Add(currentHadith.ToString());
-                    Sanad.AddSanadClusterAhadithToDisplay(currentHadith, dthadeth: dthadeth);
+                    Sanad.AddSanadClusterAhadithToDisplay(currentHadith, null, dthadeth);
                 }
             };
             DataFile.ReadTBXRecordsByOffsets(DataPath.HadithTBX, totalOFFSETS.ToArray(), null, delNotifyHadith);
@@ -233,7 +234,7 @@ namespace BussinessLogicForwardLayer
                 if (!listUniqueBHIDs.Contains(currentHadith.ToString()))
                 {
                     listUniqueBHIDs.Add(currentHadith.ToString());
-                    Sanad.AddSanadClusterAhadithToDisplay(currentHadith, dthadeth: dthadeth);
+                    Sanad.AddSanadClusterAhadithToDisplay(currentHadith, null, dthadeth);
                 }
             };
 

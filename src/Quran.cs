@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DataEntityLayer.DS_Main;
+using static DataEntityLayer.DS_Main;
 using DataEntityLayer;
 using DALFS;
 using Microsoft.VisualBasic;
@@ -11,6 +11,7 @@ using System.Windows;
 using Microsoft.Win32;
 using System.Xml.Serialization;
 using System.IO;
+using Word = Microsoft.Office.Interop.Word;
 
 namespace BussinessLogicForwardLayer
 {

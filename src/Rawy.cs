@@ -617,8 +617,8 @@ namespace BussinessLogicForwardLayer
                     rawyOffset.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Rawy_KarabaIndexFile, arrString[i], FileLookupType.SubString));
             }
             DataEntityLayer.Rawy tempObjectRawy = new DataEntityLayer.Rawy();
-            // tempObjectRawy refers to the same object as objRawy, so the assignments below also
-            // change objRawy's fields.
+            // Rawy is a struct, so tempObjectRawy is a copy: the assignments below leave objRawy's
+            // blank criteria blank for the next record.
             tempObjectRawy = objRawy;
             // Serial number written to Mosalsal, counting matched rows from 1 in the order the
             // records are read.
