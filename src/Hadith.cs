@@ -581,6 +581,7 @@ namespace BussinessLogicForwardLayer
             HashSet<int> commonOFFSETS = new HashSet<int>();
             if ((Criteria.HadithType & CluHadithType.hadith) == CluHadithType.hadith)
             {
+                commonOFFSETS.UnionWith(DataFile.OffsetsByIndexKey(DataPath.Cluster_HadithTypeIndexFile, "1"));
                 HashSet<int> sonnaType = SonnaOffsetsBySonnaType(Criteria);
                 if (sonnaType.Count != 0)
                    commonOFFSETS.IntersectWith(sonnaType);
@@ -588,7 +589,6 @@ namespace BussinessLogicForwardLayer
                 {
                     commonOFFSETS.UnionWith(DataFile.OffsetsByIndexKey(DataPath.Cluster_HadithTypeIndexFile, "2"));
                 }
-                commonOFFSETS.UnionWith(DataFile.OffsetsByIndexKey(DataPath.Cluster_HadithTypeIndexFile, "1"));
             }
             else if ((Criteria.HadithType & CluHadithType.qodsi) == CluHadithType.qodsi)
             {
@@ -607,15 +607,15 @@ namespace BussinessLogicForwardLayer
                 HashSet<int> M3nawiHokmType = new HashSet<int>();
                 if ((Criteria.HokmTypes & HokmTypes.Sa7eeh) == HokmTypes.Sa7eeh)
                 {
-                    M3nawiHokmType.UnionWith(commonOFFSETS.Intersect(DataFile.OffsetsByIndexKeys(DataPath.Cluster_HokmTypeIndexFile, new[] { "0", "1" })));
+                    M3nawiHokmType.UnionWith(DataFile.OffsetsByIndexKeys(DataPath.Cluster_HokmTypeIndexFile, new[] { "0", "1" }));
                 }
                 if ((Criteria.HokmTypes & HokmTypes.Da3eef) == HokmTypes.Da3eef)
                 {
-                    M3nawiHokmType.UnionWith(commonOFFSETS.Intersect(DataFile.OffsetsByIndexKeys(DataPath.Cluster_HokmTypeIndexFile, new[] { "2", "3" })));
+                    M3nawiHokmType.UnionWith(DataFile.OffsetsByIndexKeys(DataPath.Cluster_HokmTypeIndexFile, new[] { "2", "3" }));
                 }
                 if ((Criteria.HokmTypes & HokmTypes.Mawdo3) == HokmTypes.Mawdo3)
                 {
-                    M3nawiHokmType.UnionWith(commonOFFSETS.Intersect(DataFile.OffsetsByIndexKeys(DataPath.Cluster_HokmTypeIndexFile, new[] { "4", "5" })));
+                    M3nawiHokmType.UnionWith(DataFile.OffsetsByIndexKeys(DataPath.Cluster_HokmTypeIndexFile, new[] { "4", "5" }));
                 }
 
                 // When the type filters selected nothing, the grading sets become the whole result
