@@ -16,6 +16,7 @@ namespace BussinessLogicForwardLayer
         
         public static void BLL_Marge3Details(DS_Main.Marage3DetailsDataTable Table)
         {
+            bllMarge3Details(Table);
         }
 
 
