@@ -273,10 +273,9 @@ namespace BussinessLogicForwardLayer
                         Result = new DS_Main.TakhreegDataTable();
                         string hadithText = m.Value.Replace("/4", "").Replace("/4", "").Trim();
 
-                        // A passage seen earlier is skipped. The check uses the trimmed text, but
-                        // entries are stored under the key that keeps only Arabic characters. The
-                        // lookup therefore only hits when the two are equal.
-                        if (DictTakhreeg.ContainsKey(hadithText))
+                        // A passage seen earlier is skipped. The check uses the same key that keeps
+                        // only Arabic characters as the entries are stored under.
+                        if (DictTakhreeg.ContainsKey(hadithText.RemoveAll_ExceptArabicChars()))
                         {
                             continue;
                         }
@@ -438,7 +437,7 @@ namespace BussinessLogicForwardLayer
                         // the first 250 characters followed by the closing marker.
                         if (takhreeg_quran.Length > 250)
                         {
-                            RemoveExceedingPartOfHadith(rngSentence, takhreeg_quran, 250);
+                            RemoveExceedingPartOfHadith(WinWordObj.my_doc.Range(ref startFootnote, ref end), takhreeg_quran, 250);
                             // After trimming, the sentence is fetched again by index because the
                             // old range no longer covers the shortened text.
                             rngSentence = WinWordObj.my_doc.Sentences.Item(sentIdx);

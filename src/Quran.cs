@@ -173,7 +173,7 @@ namespace BussinessLogicForwardLayer
                 end = WinWordObj.my_doc.Sentences.Item(sentIdx).End;
                 Word.Range curSentence = WinWordObj.my_doc.Range(ref start, ref end);
                 // take only the text in the sentences
-                string strSentence = ArabicText.RemoveTshkeel(curSentence.Text);
+                string strSentence = curSentence.Text;
 
                 int Idx = -1;
                 Regex matchRE = new Regex(@"/3.*?/3",
@@ -216,7 +216,7 @@ namespace BussinessLogicForwardLayer
 
                         if (Original.Length > 250)
                         {
-                            RemoveExceedingPartOfAya(curSentence, Original, 250);
+                            RemoveExceedingPartOfAya(WinWordObj.my_doc.Range(ref c, ref end), Original, 250);
 
                             // need to update curSentence, since its start and end
                             // may have changed after calling the above function
