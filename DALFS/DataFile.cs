@@ -52,7 +52,6 @@ namespace DALFS
         {
             switch (lookupType)
             {
-                case FileLookupType.SubString:
                 case FileLookupType.ContainsWordSearch:
                 case FileLookupType.XPath:
                     return indexKey.Contains(key);

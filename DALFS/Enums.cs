@@ -4,9 +4,10 @@ using DataEntityLayer;
 namespace DALFS
 {
     /// <summary>
-    /// How an index key is matched (DataFile.Matches): EqualTO and the other exact kinds by equality,
-    /// SubString, ContainsWordSearch and XPath when the key holds the text looked for, GreaterThan and
-    /// LessThan against it, Between and StartBlockSearch over a range of two keys.
+    /// How an index key is matched (DataFile.Matches): EqualTO and the other exact kinds by equality
+    /// (SubString too: its indexes hold the words of a field, each looked up whole), ContainsWordSearch
+    /// and XPath when the key holds the text looked for, GreaterThan and LessThan against it, Between
+    /// and StartBlockSearch over a range of two keys.
     /// </summary>
     public enum FileLookupType
     {
