@@ -220,7 +220,7 @@ namespace BussinessLogicForwardLayer
             // one display row per cluster.
             var sanads = GetSubsanadOffsets(subsanad);
 
-            int[] offsets = sanads.ToArray();
+            int[] offsets = sanads?.ToArray();
             if (offsets == null || offsets.Length == 0) return;
 
 
