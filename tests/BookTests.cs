@@ -177,8 +177,10 @@ public class BookTests
         // A keyword with commas is a set of alternatives; a keyword missing from a book skips it.
         Assert.Equal(new[] { "1_1", "2_1", "3_1" }, Keys(Blocks("", SearchMode.exactSearch, 0, BlockType.None, "الأعمال", "بالنيات,بالنية")));
         Assert.Equal(new[] { "1_1", "3_1" }, Keys(Blocks("", SearchMode.AllMatches, 0, BlockType.None, "الأعمال", "بالنيات")));
-        var outside = Assert.Single(Blocks("", SearchMode.AllMatches, 0, BlockType.OutHadith, "كذب"));
-        Assert.Equal(("1", "2", 0, "خارج الأحاديث", "باب إثم من كذب على النبي"), (outside.BookID, outside.PageNumber, outside.BlockID, outside.BlockGenre, outside.HadithTaraf));
+        var outside = Blocks("", SearchMode.AllMatches, 0, BlockType.OutHadith, "باب");
+        Assert.Equal(("1", "2", 0, "خارج الأحاديث"), (outside.First().BookID, outside.First().PageNumber, outside.First().BlockID, outside.First().BlockGenre));
+        Assert.Equal("باب إثم من كذب على النبي|باب حجة الوداع|باب النصيحة|باب فيما عني به الطلاق والنيات|باب في الخشوع", string.Join("|", outside.Select(r => r.HadithTaraf)));
+        Assert.Equal("أنا عند المنكسرة قلوبهم", Assert.Single(Blocks("3", SearchMode.AllMatches, 0, BlockType.Hadith, "المنكسرة")).HadithTaraf);
         var mawquf = Assert.Single(Blocks("", SearchMode.AllMatches, 0, BlockType.Mawquf, "حدثنا"));
         Assert.Equal(("1_3", "موقوف", "كنا نتحدث بحجة الوداع"), (mawquf.BookID + "_" + mawquf.BlockID, mawquf.BlockGenre, mawquf.HadithTaraf));
         Assert.Equal(2, Blocks("1", SearchMode.AllMatches, 0, BlockType.Hadith | BlockType.Maqtu3, "حدثنا").Rows.Count);

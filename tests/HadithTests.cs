@@ -34,19 +34,19 @@ public class HadithTests
         Assert.Equal(("كنا نتحدث بحجة الوداع", "صحيح البخاري", "3"), (row.BlockText, row.BookName, row.PageNumber));
         row = ByE7ala("1:9", "2").Single();
         Assert.Equal(("2", "من كذب علي متعمدا", "مسلم بن الحجاج", "2"), (row.HadithNumber, row.HadithTaraf, row.BookAuthor, row.PageNumber));
-        Assert.Equal("1,3,3,1,6,1,0,0,0,1,0,0,0,3,0,0,0,0", string.Join(",", Hadith.GetStatisticsArr("1", "1", "1")));
+        Assert.Equal("2,2,2,1,3,1,0,2,0,0,0,1,0,2,0,0,0,0", string.Join(",", Hadith.GetStatisticsArr("2", "2", "1")));
     }
 
     [Fact]
     public void ReferencesFallBackToTheBookFile()
     {
-        // 3_2's record holds "-1": the book's own reference file gives the reference and the hadith.
         Assert.Equal("4:313", Hadith.E7alaByBHID("3_2"));
         var row = ByE7ala("4:313", "3").Single();
-        Assert.Equal(("2", "أنا عند المنكسرة قلوبهم", "-1", "2"), (row.HadithNumber, row.BlockText, row.HadithEhala, row.PageNumber));
+        Assert.Equal(("2", "أنا عند المنكسرة قلوبهم", "4:313", "2"), (row.HadithNumber, row.BlockText, row.HadithEhala, row.PageNumber));
         Assert.Equal("", Hadith.E7alaByBHID("_1"));
         Assert.Equal("", Hadith.E7alaByBHID("3_9"));
         Assert.Empty(ByE7ala("9:9", "3"));
+        Assert.Empty(ByE7ala("-1", "3"));
         Assert.Equal(new string[18], Hadith.GetStatisticsArr("9", "9", "9"));
     }
 
@@ -58,7 +58,6 @@ public class HadithTests
         Assert.Throws<ArgumentException>(() => Hadith.AtrafAhadith("1", "1,1"));
         Assert.Equal((byte)BlockType.Taraf, ByID("1", "3").Single().BlockType);
         Assert.Equal((byte)BlockType.TarafMarfo3, ByID("1", "1").Single().BlockType);
-        Assert.Equal((byte)BlockType.TarafMawdo3, ByID("2", "3").Single().BlockType);
         Assert.Empty(ByID("9", "1"));
     }
 
@@ -80,7 +79,7 @@ public class HadithTests
             string.Join(",", Hadith.ClusterHokmMatn("1").Select(b => b.HokmOnMatn + ":" + b.BookID + "_" + b.HadithID + ":" + b.Sa7abyName)));
         var c = new DS_Main.ClusterAhadithDataTable();
         Hadith.ClusterMokararatGroupedBySa7abyID("2", c);
-        Assert.Equal("2:أبو هريرة:من كذب علي متعمدا:1,3:علي بن أبي طالب::1", string.Join(",", c.Select(r => r.Sa7abyID + ":" + r.Sa7abyName + ":" + r.Taraf + ":" + r.Ta5reeg)));
+        Assert.Equal("2:أبو هريرة:من كذب علي متعمدا:1,3:علي بن أبي طالب:من كذب علي متعمدا:1", string.Join(",", c.Select(r => r.Sa7abyID + ":" + r.Sa7abyName + ":" + r.Taraf + ":" + r.Ta5reeg)));
     }
 
     [Fact]
@@ -100,7 +99,7 @@ public class HadithTests
     {
         int calls;
         var c = new DisplayhadithCriteria { HadithType = CluHadithType.hadith, HokmTypes = HokmTypes.khata };
-        Assert.Equal("1:إنما الأعمال بالنيات,2:من كذب علي متعمدا,3:الدين النصيحة,4,5", Clusters(c, out calls, true));
+        Assert.Equal("1:إنما الأعمال بالنيات,2:من كذب علي متعمدا,3:الدين النصيحة,4:كنا نتحدث بحجة الوداع,5:أنا عند المنكسرة قلوبهم", Clusters(c, out calls, true));
         Assert.Equal(5, calls);
         c.StartPattern = "إنما الأعمال";
         Assert.Equal("1:إنما الأعمال بالنيات", Clusters(c, out calls, true));

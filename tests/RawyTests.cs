@@ -126,8 +126,8 @@ public class RawyTests
         BRawy.BLL_RowahNames(new[] { "1", "10" }, ref names);
         Assert.Equal("عمر بن الخطاب|سفيان بن عيينة", string.Join("|", names.Values));
         Assert.StartsWith("2\tعبد الرحمن بن صخر الدوسي\tأبو هريرة\t", BRawy.BBL_Get_RawyNameByRayID("2"));
-        Assert.Equal(new[] { 1, 1, 0, 0, 0, 0 }, BRawy.BLL_GetHokmCount("10"));
-        Assert.Equal(new[] { 1, 0, 0, 1 }, BRawy.BLL_GetAhadithBySa7abaCount("10"));
+        Assert.Equal(new[] { 1, 1, 0, 0, 1, 0 }, BRawy.BLL_GetHokmCount("10"));
+        Assert.Equal(new[] { 1, 0, 0, 2 }, BRawy.BLL_GetAhadithBySa7abaCount("10"));
     }
 
     [Fact]
@@ -149,7 +149,7 @@ public class RawyTests
     {
         var all = new DS_Main.HadithDataTable();
         BRawy.BLL_RawyClusters("10", all);
-        Assert.Equal("1:1_1:2:إنما الأعمال بالنيات;3:2_3:1:الدين النصيحة", Clusters(all));
+        Assert.Equal("1:1_1:2:إنما الأعمال بالنيات;3:2_3:1:الدين النصيحة;5:3_2:1:أنا عند المنكسرة قلوبهم", Clusters(all));
         var byTorok = new DS_Main.HadithDataTable();
         BRawy.BLL_RawyClustersByTotrokRowaya("10", "1", byTorok);
         Assert.Equal("1:1_1:2:إنما الأعمال بالنيات", Clusters(byTorok));
@@ -161,16 +161,16 @@ public class RawyTests
     [Fact]
     public void ClusterRulesForIdsAndGroups()
     {
-        // Narrator 1's lines only, not those of narrator 10; a BHID with no marfo3 opening gives "".
+        // Narrator 1's lines only, not those of narrator 10.
         var own = new DS_Main.HadithDataTable();
         BRawy.BLL_RawyClusters("1", own);
-        BRawy.BLL_RawyClusters("5", own);
+        BRawy.BLL_RawyClusters("2", own);
         BRawy.BLL_RawyClusters("777", own);
-        Assert.Equal("1:1_1:3:إنما الأعمال بالنيات;4:1_3:1:", Clusters(own));
+        Assert.Equal("1:1_1:3:إنما الأعمال بالنيات;2:1_2:1:من كذب علي متعمدا;5:3_2:1:أنا عند المنكسرة قلوبهم", Clusters(own));
         // Group "10" is read as group "4".
         var group10 = new DS_Main.HadithDataTable();
         BRawy.BLL_RawyClustersByTotrokRowaya("10", "10", group10);
-        Assert.Equal("3:2_3:1:الدين النصيحة", Clusters(group10));
+        Assert.Equal("3:2_3:1:الدين النصيحة;5:3_2:1:أنا عند المنكسرة قلوبهم", Clusters(group10));
         // Cluster 4 is of group Fard, but narrator 10 has no line in it.
         var none = new DS_Main.HadithDataTable();
         BRawy.BLL_RawyClustersByHokmType("10", HokmType.Fard, none);

@@ -63,7 +63,7 @@ public class SanadTests
         Assert.Equal("1 | 3 | 5", Col(clusters, "ClusterID"));
         Assert.Equal("1_1 | 2_3 | 3_2", Col(clusters, "BHID"));
         Assert.Equal("2 | 2 | 1", Col(clusters, "MokararatCount"));
-        Assert.Equal("إنما الأعمال بالنيات | الدين النصيحة | ", Col(clusters, "Taraf"));
+        Assert.Equal("إنما الأعمال بالنيات | الدين النصيحة | أنا عند المنكسرة قلوبهم", Col(clusters, "Taraf"));
 
         var ahadith = new DS_Main.TakhreegDataTable();
         Sanad.BLL_SanadClusterMokararat("8,7", "1", ahadith);
