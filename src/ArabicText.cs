@@ -79,9 +79,7 @@ namespace BussinessLogicForwardLayer
                     // Trim does not change the index used, so this relies on split words carrying
                     // no surrounding whitespace.
                     string wordAfter = words[i].Trim().Remove(words[i].Length - 1, 1).Insert(words[i].Length - 1, "ى");
-                    // Replaces every occurrence in the whole text, including inside longer words,
-                    // not just the word at position i.
-                    _sBuilder = _sBuilder.Replace(words[i], wordAfter);
+                    _sBuilder = Regex.Replace(_sBuilder, "(?<=^| )" + Regex.Escape(words[i]) + "(?= |$)", wordAfter);
                 }
             }
 

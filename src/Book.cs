@@ -799,12 +799,10 @@ namespace BussinessLogicForwardLayer
                                 eachBlocks.HadithNumber = "";
 
                             objRow = tblTakhreeg.NewTakhreegRow();
-                            objRow.ID = ++id;
                             objRow.BookID = bookMatches.BookID;
                             objRow.HID = eachBlocks.HadithNumber;
                             DataEntityLayer.Hadith currentHadith = DALFS.Extensions.ToHadith(DALFS.Helper.FindRecordByKey(DataPath.HadithTBX, objRow.BookID + "_" + objRow.HID, DataPath.Hadith_BHIDIndexFile, 0), '\t', 0);
-                            // Blocks with no hadith record are dropped. The ID counter has already
-                            // advanced, so gaps can appear.
+                            // Blocks with no hadith record are dropped.
                             if (currentHadith == null)
                                 continue;
 
@@ -820,6 +818,7 @@ namespace BussinessLogicForwardLayer
                             objRow.Author = currentAuthor;
                             objRow.Takhreeg = currentTakhreeg;
                                 objRow.Taraf = DALFS.Helper.TarafBookByBHID(objRow.BookID + "_" + objRow.HID, BlockType.Hadith); ;
+                            objRow.ID = ++id;
                             tblTakhreeg.Rows.Add(objRow);
                         }
                     }

@@ -160,25 +160,21 @@ namespace BussinessLogicForwardLayer
             return IndexFile.ReadBinaryHeader(_hadithNumberIndexFilePath, ref MaxIndex);
         }
         /// <summary>
-        /// Unlike the page setter, this accepts 0 as a valid value. It also reads the cached field
-        /// directly, so before loading the maximum is -1 and every number fails.
+        /// Reads the cached field directly, so before loading the maximum is -1 and every number
+        /// fails.
         /// </summary>
         public virtual bool IsNewHadithNumberValid(string newHadithID)
         {
             int intHNumber = -1;
             if (int.TryParse(newHadithID, out intHNumber))
-                return intHNumber <= _maxHadithNumber && intHNumber >= 0;
+                return intHNumber <= _maxHadithNumber && intHNumber >= 1;
             else return false;
         }
-        /// <summary>
-        /// Accepts 0, but CurrentPageNumber rejects 0. A true result here does not guarantee that
-        /// navigating to the page will succeed.
-        /// </summary>
         public bool IsNewPageNumberValid(string newPageID)
         {
             int intHNumber = -1;
             if (int.TryParse(newPageID, out intHNumber))
-                return intHNumber <= _maxPageNumber && intHNumber >= 0;
+                return intHNumber <= _maxPageNumber && intHNumber >= 1;
             else return false;
         }
 

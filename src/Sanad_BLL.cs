@@ -249,7 +249,8 @@ namespace BussinessLogicForwardLayer
                     else
                     {
                         strColTempBHIDs = dictClusterBHIDs[currentHadith.ClusterID];
-                        strColTempBHIDs.Add(currentHadith.ToString());
+                        if (!strColTempBHIDs.Contains(currentHadith.ToString()))
+                            strColTempBHIDs.Add(currentHadith.ToString());
                         dictClusterBHIDs[currentHadith.ClusterID] = strColTempBHIDs;
                     }
                 }

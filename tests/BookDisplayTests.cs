@@ -26,9 +26,9 @@ public class BookDisplayTests
         Assert.Throws<Exception>(() => display.PageByPageNumber("3"));
         Assert.Equal("1", display.CurrentPageNumber);
         Assert.Equal("", display.PageByHadithID("99"));
-        // The range checks accept 0, which the page setter refuses.
+        // A number is valid from 1 to the maximum.
         Assert.Equal("3", display.MaxHadithNumber);
-        Assert.True(display.IsNewPageNumberValid("0") && display.IsNewHadithNumberValid("0"));
-        Assert.False(display.IsNewPageNumberValid("3") || display.IsNewHadithNumberValid("4") || display.IsNewPageNumberValid("x"));
+        Assert.True(display.IsNewPageNumberValid("1") && display.IsNewHadithNumberValid("3"));
+        Assert.False(display.IsNewPageNumberValid("0") || display.IsNewHadithNumberValid("0") || display.IsNewPageNumberValid("3") || display.IsNewHadithNumberValid("4") || display.IsNewPageNumberValid("x"));
     }
 }

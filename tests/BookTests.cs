@@ -164,6 +164,10 @@ public class BookTests
         var withE7ala = new DS_Main.TakhreegDataTable();
         Book.EnumerateBookAhadith(new HadithSearchInput { BookIDs = "1,2", Keywords = new[] { "حدثنا" } }, EhalaType.E7ala, withE7ala);
         Assert.Equal(6, withE7ala.Rows.Count);
+        // Row IDs count the rows added: "من" on page 2 outside the hadith gives no row.
+        var one = new DS_Main.TakhreegDataTable();
+        Book.EnumerateBookAhadith(new HadithSearchInput { BookIDs = "1", Keywords = new[] { "من" } }, EhalaType.HID, one);
+        Assert.Equal(("2", 1), (one.Single().HID, one.Single().ID));
     }
 
     [Fact]

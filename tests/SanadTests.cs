@@ -62,7 +62,7 @@ public class SanadTests
         Sanad.BLL_SanadClusters("10", clusters);
         Assert.Equal("1 | 3 | 5", Col(clusters, "ClusterID"));
         Assert.Equal("1_1 | 2_3 | 3_2", Col(clusters, "BHID"));
-        Assert.Equal("2 | 2 | 1", Col(clusters, "MokararatCount"));
+        Assert.Equal("2 | 1 | 1", Col(clusters, "MokararatCount"));   // 2_3 counts once for its two chains
         Assert.Equal("إنما الأعمال بالنيات | الدين النصيحة | أنا عند المنكسرة قلوبهم", Col(clusters, "Taraf"));
 
         var ahadith = new DS_Main.TakhreegDataTable();

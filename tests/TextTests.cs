@@ -16,6 +16,7 @@ public class TextTests
         Assert.Equal("إ_ن__م_ا", "إِنَّمَا".ReplaceTshkeel("_"));
         Assert.Equal("احمد بن ابي", "أحمد بن أبي".RemoveHamazaat());
         Assert.Equal("على بن أبى طالب", "علي بن أبي طالب".Removeyaa2());
+        Assert.Equal("على عليه وسلم", "علي عليه وسلم".Removeyaa2());
         Assert.Equal("حميدي بن الزبير", "الحميدي ابن الزبير".CleanRawyName());
         Assert.True("من كذب علي، إنما الأعمال".IsStartingWith("إنما"));
         Assert.False("من كذب علي".IsStartingWith("إنما"));
