@@ -162,7 +162,7 @@ namespace DALFS
                 case DelNotifyCluster d: d(line.ToCluster()); break;
                 case DelNotifyBookCluster d: d(line.ToBookCluster()); break;
                 case DelNotifyBook d: d(line.ToBook()); break;
-                case DelNotifyMa5tot d: d(new Ma5tot()); break;
+                case DelNotifyMa5tot d: d(line.ToMa5tot()); break;
                 case DelNotifyAlem d: d(line.ToAlem()); break;
                 case DelNotifyAlemAqwal d: d(line.ToAlemQawl()); break;
                 case DelNotifyMo3gamWord d: d(line.ToMo3gamWord()); break;

@@ -106,6 +106,13 @@ namespace DALFS
             return new SanadMixed { SanadID = At(f, 0), BHID = At(f, 1), Sanad = At(f, 2), ClusterID = At(f, 3) };
         }
 
+        /// <summary>Ma5tot.tbx: ID, title, author, library, shelf mark.</summary>
+        internal static Ma5tot ToMa5tot(this string line)
+        {
+            string[] f = line.Split('\t');
+            return new Ma5tot { ID = At(f, 0), Title = At(f, 1), Author = At(f, 2), Library = At(f, 3), ShelfMark = At(f, 4) };
+        }
+
         /// <summary>Alem.tbx: ID, name, shohra, rotba, tabaqa, death year, narrator ID, statement count, wasf-rotba, wasf, badeel, lakab.</summary>
         internal static Alem ToAlem(this string line)
         {
@@ -122,7 +129,8 @@ namespace DALFS
         /// <summary>Mo3gam.tbx: root, entry.</summary>
         internal static Mo3gamWord ToMo3gamWord(this string line)
         {
-            return new Mo3gamWord { Root = line.Split('\t')[0] };
+            string[] f = line.Split('\t');
+            return new Mo3gamWord { Root = At(f, 0), Entry = At(f, 1) };
         }
 
         /// <summary>Words.tbx: word, root ("غير مشتق" when not derived), wazn, sabeka, laheka, note.</summary>

@@ -92,9 +92,9 @@ namespace DataEntityLayer
         public bool IsPrinted;
     }
 
-    public class Ma5tot { }
+    public class Ma5tot { public string ID, Title, Author, Library, ShelfMark; }
 
-    public class Mo3gamWord { public string Word, Note, Root; }
+    public class Mo3gamWord { public string Word, Note, Root, Entry; }
 
     public class WordDetails { public string Word, Root, Wazn, Note, Sabeka, Laheka; }
 

@@ -112,6 +112,7 @@ public class AlemTests
     {
         var entry = WordBussinessLogic.GetWordMo3gamDetails("عِلْمٌ").Single();
         Assert.Equal("عِلْمٌ علم مصدر بمعنى المعرفة", entry.Word + " " + entry.Root + " " + entry.Note);
+        Assert.StartsWith("العلم نقيض الجهل", entry.Entry);
         var note = WordBussinessLogic.GetWordMo3gamDetails("إبراهيم").Single();
         Assert.Equal("إبراهيم اسم علم أعجمي", note.Word + " " + note.Note);
         Assert.Null(note.Root);

@@ -97,7 +97,8 @@ public class BookTests
         Assert.Equal(6, byCentury.Rows.Count);
         Assert.Equal(new Dictionary<int, string> { { 1, "الصحاح" }, { 2, "السنن" } }, BookCategory.BLL_AllCategories());
         Assert.Equal("3", Book.MosanefByBookID("3"));
-        Assert.NotNull(Book.BLL_Ma5totDetails("1"));
+        var ma5tot = Book.BLL_Ma5totDetails("1");
+        Assert.Equal(("1", "الجامع الصحيح", "محمد بن إسماعيل البخاري", "دار الكتب المصرية", "حديث 21"), (ma5tot.ID, ma5tot.Title, ma5tot.Author, ma5tot.Library, ma5tot.ShelfMark));
         Assert.Null(Book.BLL_Ma5totDetails("9"));
     }
 
