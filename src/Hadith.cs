@@ -433,15 +433,15 @@ namespace BussinessLogicForwardLayer
                         rngSentence.Find.ClearFormatting();
 
                         // Word's Find text has a length limit, so passages longer than 250
-                        // characters are trimmed in the document first. The search then uses only
-                        // the first 250 characters followed by the closing marker.
+                        // characters are trimmed in the document first, closing marker included.
+                        // The search then uses only the first 250 characters.
                         if (takhreeg_quran.Length > 250)
                         {
                             RemoveExceedingPartOfHadith(WinWordObj.my_doc.Range(ref startFootnote, ref end), takhreeg_quran, 250);
                             // After trimming, the sentence is fetched again by index because the
                             // old range no longer covers the shortened text.
                             rngSentence = WinWordObj.my_doc.Sentences.Item(sentIdx);
-                            rngSentence.Find.Text = takhreeg_quran.Substring(0, 250) + " /4";
+                            rngSentence.Find.Text = takhreeg_quran.Substring(0, 250);
                         }
                         else
                             rngSentence.Find.Text = takhreeg_quran;
@@ -926,8 +926,8 @@ namespace BussinessLogicForwardLayer
                 IndexingLevel.level0).ToHadith();
         }
         /// <summary>
-        /// Deletes the part of an over-long passage after startIdx, working in 250-character steps.
-        /// The last 3 characters, the closing marker, are kept.
+        /// Deletes the part of an over-long passage after startIdx, closing marker included, working
+        /// in 250-character steps.
         /// </summary>
         public static void RemoveExceedingPartOfHadith(Word.Range rngSentence, string ExceedingHadith, int startIdx)
         {
@@ -936,15 +936,22 @@ namespace BussinessLogicForwardLayer
 
             object missing = Type.Missing;
             string newText = "";
+            int rngStart = rngSentence.Start + startIdx;
+            int rngEnd = rngSentence.End;
 
             string firstPart = ExceedingHadith.Substring(0, 250);
 
-            for (int i = startIdx; i < ExceedingHadith.Length - 3; i += 250)
+            for (int i = startIdx; i < ExceedingHadith.Length; i += 250)
             {
-                if ((i + 249) <= ExceedingHadith.Length - 3)
-                    newText = rngSentence.Text.Substring(startIdx, 250);
+                // Each step searches from startIdx, where the text to delete begins, so Find
+                // cannot match the same text earlier in the passage. Execute leaves the range on
+                // the deleted text, so the range is set again, its end less what is deleted.
+                rngSentence.Start = rngStart;
+                rngSentence.End = rngEnd - (i - startIdx);
+                if ((i + 250) <= ExceedingHadith.Length)
+                    newText = rngSentence.Text.Substring(0, 250);
                 else
-                    newText = rngSentence.Text.Substring(startIdx, ExceedingHadith.Length - startIdx - 3);
+                    newText = rngSentence.Text.Substring(0, ExceedingHadith.Length - i);
 
                 rngSentence.Find.Text = newText;
                 rngSentence.Find.Replacement.Text = "";

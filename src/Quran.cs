@@ -221,7 +221,7 @@ namespace BussinessLogicForwardLayer
                             // need to update curSentence, since its start and end
                             // may have changed after calling the above function
                             curSentence = WinWordObj.my_doc.Sentences.Item(sentIdx);
-                            curSentence.Find.Text = Original.Substring(0, 250) + " /3";
+                            curSentence.Find.Text = Original.Substring(0, 250);
                         }
                         else
                             curSentence.Find.Text = Original;
@@ -334,15 +334,21 @@ namespace BussinessLogicForwardLayer
             object missing = System.Type.Missing;
             string strSentence = "";
             string findAya = ExceedingAya.Substring(0, 250);
+            int rngStart = rngSentence.Start + startIdx;
+            int rngEnd = rngSentence.End;
 
-            // Deletes the text past startIdx in steps of 250 characters, dropping the final three,
-            // which are the closing " /3" kept after the cut.
-            for (int j = startIdx; j < ExceedingAya.Length - 3; j = j + 250)
+            // Deletes the text past startIdx in steps of 250 characters, closing marker included.
+            for (int j = startIdx; j < ExceedingAya.Length; j = j + 250)
             {
-                if (!((j + 249) > (ExceedingAya.Length - 3)))
-                    strSentence = rngSentence.Text.Substring(startIdx, 250);
+                // Each step searches from startIdx, where the text to delete begins, so Find
+                // cannot match the same text earlier in the aya. Execute leaves the range on the
+                // deleted text, so the range is set again, its end less what is deleted.
+                rngSentence.Start = rngStart;
+                rngSentence.End = rngEnd - (j - startIdx);
+                if (!((j + 250) > ExceedingAya.Length))
+                    strSentence = rngSentence.Text.Substring(0, 250);
                 else
-                    strSentence = rngSentence.Text.Substring(startIdx, ExceedingAya.Length - startIdx - 3);
+                    strSentence = rngSentence.Text.Substring(0, ExceedingAya.Length - j);
 
                 rngSentence.Find.Text = strSentence;
                 rngSentence.Find.Replacement.Text = "";

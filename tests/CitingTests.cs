@@ -81,6 +81,31 @@ public class CitingTests
     }
 
     [Fact]
+    public void CitesLongPassagesWithOrWithoutSpacesInsideTheirMarkers()
+    {
+        // Marks on every letter make the passages 294 to 560 characters long; the lookups ignore them.
+        string V(string text, int marks) { return Regex.Replace(text, @"\S", "$0" + new string('\u064E', marks)); }
+        string h = V("إنما الأعمال بالنيات", 28), a = V("قل هو الله أحد", 45), file = Path.GetTempFileName();
+        File.WriteAllText(file, "قال /4" + V("إنما الأعمال بالنيات", 15) + "/4. وقال /4" + h + "/4. وقال /4 " + h + " /4. وقال /4" + V("طلب العلم فريضة", 40)
+            + "/4.\nقال /3" + a + "/3. وقال /3 " + a + " /3.");
+        var w = new WordLoader(file);
+        File.Delete(file);
+
+        var missing = new DS_Main.KeyValueDataTable();
+        var dict = Hadith.BLL_TakreegRasaelAhadith(w, Input(), new DS_Main.TakhreegDataTable(), missing);
+        Assert.Equal("طلب العلم فريضة", Assert.Single(missing).Value);
+        Assert.Equal(3, Hadith.BLL_WriteAhadithTakhreeg(w, dict, Input(), missing));
+        Assert.Equal("قال " + V("إنما الأعمال بالنيات", 15).Substring(0, 250) + "... . وقال " + h.Substring(0, 250) + "... . وقال " + h.Substring(0, 250)
+            + "... . وقال /4" + V("طلب العلم فريضة", 40) + "/4.", Lines(w)[0]);
+        Assert.Equal(3, w.my_doc.Footnotes.Count);
+        Assert.Equal(h.Substring(0, 250) + "... ", w.my_doc.Footnotes.Item(3).Reference.Text);
+        Assert.Equal("أخرجه محمد بن إسماعيل البخاري في صحيح البخاري  حديث رقم 1، ورواه أبو داود في سننه حديث رقم 1.", w.my_doc.Footnotes.Item(3).Range.Text);
+
+        Quran.BLL_WriteAyatTakhreeg(w, new DS_Main.QuranAyaTakhreegDataTable(), Quran.BLL_TakreegRasaelAyat(w, missing, false));
+        Assert.Equal("قال  {قل هو الله أحد} [الإخلاص:1]. وقال  {قل هو الله أحد} [الإخلاص:1].", Lines(w)[1]);
+    }
+
+    [Fact]
     public void CitesTheVersesMarkedInADocument()
     {
         var w = new WordLoader(Doc("Sample.txt"));
