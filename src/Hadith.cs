@@ -1330,8 +1330,10 @@ namespace BussinessLogicForwardLayer
                     offsets.UnionWith(DataFile.OffsetsByIndexKey(DataPath.Cluster_Sa7abaCountIntSortIndexFile, Criteria.TorokRowayaValue.ToString(), FileLookupType.ExactWordSearch, IndexingLevel.level1));
                     break;
                 case TorokRowaya.under3:
+                    offsets.UnionWith(DataFile.OffsetsByIndexKeys(DataPath.Cluster_Sa7abaCountIntSortIndexFile, new List<string> { "1", "2" }, FileLookupType.StartBlockSearch, IndexingLevel.level1));
                     break;
                 case TorokRowaya.twoToTen:
+                    offsets.UnionWith(DataFile.OffsetsByIndexKeys(DataPath.Cluster_Sa7abaCountIntSortIndexFile, new List<string> { "2", "10" }, FileLookupType.StartBlockSearch, IndexingLevel.level1));
                     break;
             }
             return offsets;

@@ -119,6 +119,8 @@ public class HadithTests
         Assert.Equal("2", Clusters(0, torok: TorokRowaya.exact, value: 2));
         Assert.Equal("5", Clusters(CluHadithType.qodsi, torok: TorokRowaya.twoMalek2));
         Assert.Equal("2", Clusters(CluHadithType.hadith, torok: TorokRowaya.threeOrMore, value: 2));
+        Assert.Equal("5", Clusters(CluHadithType.qodsi, torok: TorokRowaya.under3));
+        Assert.Equal("2", Clusters(0, torok: TorokRowaya.twoToTen));
         int calls;
         Assert.Equal("", Clusters(new DisplayhadithCriteria { HokmTypes = HokmTypes.khata }, out calls));
         Assert.Equal(0, calls);
