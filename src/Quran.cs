@@ -330,34 +330,7 @@ namespace BussinessLogicForwardLayer
         /// <param name="startIdx"></param>
         private static void RemoveExceedingPartOfAya(Word.Range rngSentence, string ExceedingAya, int startIdx)
         {
-            object replace = Word.WdReplace.wdReplaceOne;
-            object missing = System.Type.Missing;
-            string strSentence = "";
-            string findAya = ExceedingAya.Substring(0, 250);
-            int rngStart = rngSentence.Start + startIdx;
-            int rngEnd = rngSentence.End;
-
-            // Deletes the text past startIdx in steps of 250 characters, closing marker included.
-            for (int j = startIdx; j < ExceedingAya.Length; j = j + 250)
-            {
-                // Each step searches from startIdx, where the text to delete begins, so Find
-                // cannot match the same text earlier in the aya. Execute leaves the range on the
-                // deleted text, so the range is set again, its end less what is deleted.
-                rngSentence.Start = rngStart;
-                rngSentence.End = rngEnd - (j - startIdx);
-                if (!((j + 250) > ExceedingAya.Length))
-                    strSentence = rngSentence.Text.Substring(0, 250);
-                else
-                    strSentence = rngSentence.Text.Substring(0, ExceedingAya.Length - j);
-
-                rngSentence.Find.Text = strSentence;
-                rngSentence.Find.Replacement.Text = "";
-
-                rngSentence.Find.Execute(ref missing, ref missing, ref missing, ref missing,
-                    ref missing, ref missing, ref missing, ref missing, ref missing,
-                    ref missing, ref replace, ref missing, ref missing, ref missing,
-                    ref missing);
-            }
+            Hadith.RemoveExceedingPartOfHadith(rngSentence, ExceedingAya, startIdx);
         }
 
         /// <summary>
