@@ -1308,8 +1308,8 @@ namespace BussinessLogicForwardLayer
             return offsets;
         }
         /// <summary>
-        /// Looks up clusters by companion count using the sorted count index. under3, twoToTen and
-        /// any other value give an empty set.
+        /// Looks up clusters by companion count using the sorted count index. A value outside the
+        /// cases below gives an empty set.
         /// </summary>
         private static HashSet<int> TorokRowayaOffsets(DisplayhadithCriteria Criteria)
         {
