@@ -108,15 +108,14 @@ namespace BussinessLogicForwardLayer
             // Name words are looked up in five indexes (name, shohra, badeel, the narrator shohra,
             // lakb). Within one index every word must match (intersection); across indexes the
             // results are unioned, so a scholar matches if any single index holds all the words.
-            if (RequestedAlem.Name != "")
+            if (RequestedAlem.Name.Trim() != "")
             {
                 // Hamzas are stripped before lookup so the input matches the normalized index
                 // keys; the cleaned name is written back into the caller's object.
                 RequestedAlem.Name = ArabicText.RemoveHamazaat(RequestedAlem.Name);
                 var Nameconparments = RequestedAlem.Name.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
-                // Nameconparments[0] requires at least one non-blank word; a name of only spaces
-                // leaves the array empty and this throws.
+                // A name of only spaces is skipped above, so Nameconparments holds at least one word.
                 alemIndexies.UnionWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_NameIndexFile, Nameconparments[0], FileLookupType.EqualTO));
                 for (int i = 1; i < Nameconparments.Length; i++)
                     alemIndexies.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_NameIndexFile, Nameconparments[i], FileLookupType.EqualTO));

@@ -129,15 +129,14 @@ namespace BussinessLogicForwardLayer
         /// </summary>
         public static bool BLL_CheckRawyKonyia2(string rawyKonyia)
         {
-            if (rawyKonyia == "") return false;
+            if (rawyKonyia.Trim() == "") return false;
             List<string> lstMatchedString = new List<string>();
             StringBuilder sb = new StringBuilder();
             HashSet<int> lstKonyaOffsets = new HashSet<int>();
             // Hamza forms and the final ya are normalised here and again in the record test, so
             // spelling variants compare equal on both sides.
             string s = ArabicText.Removeyaa2(ArabicText.RemoveHamazaat(rawyKonyia));
-            // At least one word must remain after splitting, because arrString[0] is read without
-            // a length check.
+            // Input of spaces only has returned above, so at least one word remains here.
             string[] arrString = s.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             lstKonyaOffsets.UnionWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Rawy_KonyaIndexFile, arrString[0], FileLookupType.SubString));
             if (lstKonyaOffsets.Count!=-1&&lstKonyaOffsets.Count!=0)
@@ -208,7 +207,7 @@ namespace BussinessLogicForwardLayer
         /// </summary>
         public static bool BLL_CheckRawyName(string rawyName)
         {
-            if (rawyName == "") return false;
+            if (rawyName.Trim() == "") return false;
             List<string> lstMatchedString = new List<string>();
             StringBuilder sb = new StringBuilder();
             HashSet<int> lstNameOffsets = new HashSet<int>();
@@ -263,7 +262,7 @@ namespace BussinessLogicForwardLayer
         /// </summary>
         public static bool BLL_CheckRawyBadeel(string rawyBadeel)
         {
-            if (rawyBadeel == "") return false;
+            if (rawyBadeel.Trim() == "") return false;
             List<string> lstMatchedString = new List<string>();
             StringBuilder sb = new StringBuilder();
             HashSet<int> lstBadeelOffsets = new HashSet<int>();
@@ -316,7 +315,7 @@ namespace BussinessLogicForwardLayer
         /// </summary>
         public static bool BLL_CheckRawyShohraa(string rawyShohraa)
         {
-            if (rawyShohraa == "") return false;
+            if (rawyShohraa.Trim() == "") return false;
             List<string> lstMatchedString = new List<string>();
             StringBuilder sb = new StringBuilder();
             HashSet<int> lstShohraOffsets = new HashSet<int>();
@@ -387,7 +386,7 @@ namespace BussinessLogicForwardLayer
             // A common name is searched across four indexes: name, common name, alternate name and
             // title. Within each index all words must match, and the four results are unioned, so
             // a hit in any one field qualifies.
-            if (!string.IsNullOrEmpty(objRawy.CommonName))
+            if (!string.IsNullOrWhiteSpace(objRawy.CommonName))
             {
                 objRawy.CommonName = ArabicText.Removeyaa2(ArabicText.RemoveHamazaat(objRawy.CommonName));
                 if (objRawy.CommonName.StartsWith("بن"))
@@ -431,7 +430,7 @@ namespace BussinessLogicForwardLayer
 
             // Offsets for the name come from the name and alternate-name indexes. They are unioned
             // with any common-name results rather than intersected with them.
-            if (!string.IsNullOrEmpty(objRawy.Name))
+            if (!string.IsNullOrWhiteSpace(objRawy.Name))
             {
                 // Cleaning runs before the "بن" test here. The other name paths clean only when
                 // the text does not start with "بن" or "ابن".
@@ -463,7 +462,7 @@ namespace BussinessLogicForwardLayer
             // Every later criterion follows one pattern. If no offsets exist yet, the first word
             // seeds the set. Otherwise every word, the first included, intersects it. An empty set
             // at this point is therefore treated as "no filter yet", not as "no match".
-            if (!string.IsNullOrEmpty(objRawy.Shohra))
+            if (!string.IsNullOrWhiteSpace(objRawy.Shohra))
             {
                 objRawy.Shohra = ArabicText.Removeyaa2(ArabicText.RemoveHamazaat(objRawy.Shohra));
                 string line = objRawy.Shohra;
@@ -474,7 +473,7 @@ namespace BussinessLogicForwardLayer
                 for (int i = offsetInArrString; i < arrString.Length; i++)
                     rawyOffset.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Rawy_ShohraIndexFile, arrString[i], FileLookupType.SubString));
             }
-            if (!string.IsNullOrEmpty(objRawy.Lakab))
+            if (!string.IsNullOrWhiteSpace(objRawy.Lakab))
             {
                 objRawy.Lakab = ArabicText.Removeyaa2(ArabicText.RemoveHamazaat(objRawy.Lakab));
                 string line = objRawy.Lakab;
@@ -485,7 +484,7 @@ namespace BussinessLogicForwardLayer
                 for (int i = offsetInArrString; i < arrString.Length; i++)
                     rawyOffset.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Rawy_LakabIndexFile, arrString[i], FileLookupType.SubString));
             }
-            if (!string.IsNullOrEmpty(objRawy.San3a))
+            if (!string.IsNullOrWhiteSpace(objRawy.San3a))
             {
                 objRawy.San3a = ArabicText.Removeyaa2(ArabicText.RemoveHamazaat(objRawy.San3a));
                 string line = objRawy.San3a;
@@ -496,7 +495,7 @@ namespace BussinessLogicForwardLayer
                 for (int i = offsetInArrString; i < arrString.Length; i++)
                     rawyOffset.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Rawy_San3aIndexFile, arrString[i], FileLookupType.SubString));
             }
-            if (!string.IsNullOrEmpty(objRawy.Konya))
+            if (!string.IsNullOrWhiteSpace(objRawy.Konya))
             {
                 objRawy.Konya = ArabicText.Removeyaa2(ArabicText.RemoveHamazaat(objRawy.Konya));
                 string line = objRawy.Konya;
@@ -507,7 +506,7 @@ namespace BussinessLogicForwardLayer
                 for (int i = offsetInArrString; i < arrString.Length; i++)
                     rawyOffset.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Rawy_KonyaIndexFile, arrString[i], FileLookupType.SubString));
             }
-            if (!string.IsNullOrEmpty(objRawy.Wasf))
+            if (!string.IsNullOrWhiteSpace(objRawy.Wasf))
             {
                 objRawy.Wasf = ArabicText.Removeyaa2(ArabicText.RemoveHamazaat(objRawy.Wasf));
                 string line = objRawy.Wasf;
@@ -518,7 +517,7 @@ namespace BussinessLogicForwardLayer
                 for (int i = offsetInArrString; i < arrString.Length; i++)
                     rawyOffset.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Rawy_WasfIndexFile, arrString[i], FileLookupType.SubString));
             }
-            if (!string.IsNullOrEmpty(objRawy.Mazhab))
+            if (!string.IsNullOrWhiteSpace(objRawy.Mazhab))
             {
                 objRawy.Mazhab = ArabicText.Removeyaa2(ArabicText.RemoveHamazaat(objRawy.Mazhab));
                 string line = objRawy.Mazhab;
@@ -529,7 +528,7 @@ namespace BussinessLogicForwardLayer
                 for (int i = offsetInArrString; i < arrString.Length; i++)
                     rawyOffset.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Rawy_MazhabIndexFile, arrString[i], FileLookupType.SubString));
             }
-            if (!string.IsNullOrEmpty(objRawy.Nasab))
+            if (!string.IsNullOrWhiteSpace(objRawy.Nasab))
             {
                 objRawy.Nasab = ArabicText.Removeyaa2(ArabicText.RemoveHamazaat(objRawy.Nasab));
                 string line = objRawy.Nasab;
@@ -572,7 +571,7 @@ namespace BussinessLogicForwardLayer
             }
             // Place names are split and looked up without hamza or ya normalisation, unlike the
             // text fields above.
-            if (!string.IsNullOrEmpty(objRawy.BaladEkama))
+            if (!string.IsNullOrWhiteSpace(objRawy.BaladEkama))
             {
                 objRawy.BaladEkama = (objRawy.BaladEkama);
                 string line = objRawy.BaladEkama;
@@ -583,7 +582,7 @@ namespace BussinessLogicForwardLayer
                 for (int i = offsetInArrString; i < arrString.Length; i++)
                     rawyOffset.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Rawy_BaladEkamaIndexFile, arrString[i], FileLookupType.SubString));
             }
-            if (!string.IsNullOrEmpty(objRawy.BaladWafa))
+            if (!string.IsNullOrWhiteSpace(objRawy.BaladWafa))
             {
                 objRawy.BaladWafa = (objRawy.BaladWafa);
                 string line = objRawy.BaladWafa;
@@ -594,7 +593,7 @@ namespace BussinessLogicForwardLayer
                 for (int i = offsetInArrString; i < arrString.Length; i++)
                     rawyOffset.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Rawy_BaladWafaIndexFile, arrString[i], FileLookupType.SubString));
             }
-            if (!string.IsNullOrEmpty(objRawy.Mawaaly))
+            if (!string.IsNullOrWhiteSpace(objRawy.Mawaaly))
             {
                 objRawy.Mawaaly = ArabicText.Removeyaa2(ArabicText.RemoveHamazaat(objRawy.Mawaaly));
                 string line = objRawy.Mawaaly;
@@ -605,7 +604,7 @@ namespace BussinessLogicForwardLayer
                 for (int i = offsetInArrString; i < arrString.Length; i++)
                     rawyOffset.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Rawy_MawaalyIndexFile, arrString[i], FileLookupType.SubString));
             }
-            if (!string.IsNullOrEmpty(objRawy.Karaba))
+            if (!string.IsNullOrWhiteSpace(objRawy.Karaba))
             {
                 objRawy.Karaba = ArabicText.Removeyaa2(ArabicText.RemoveHamazaat(objRawy.Karaba));
                 string line = objRawy.Karaba;
@@ -751,12 +750,13 @@ namespace BussinessLogicForwardLayer
 
         /// <summary>
         /// The statistics record is the key, then tab-separated integer counts. The first field is
-        /// dropped. Example: "12\t3\t0\t5" gives [3, 0, 5]. Any non-numeric count makes int.Parse
-        /// throw.
+        /// dropped. Example: "12\t3\t0\t5" gives [3, 0, 5]. A narrator with no record gives an empty
+        /// list. Any non-numeric count makes int.Parse throw.
         /// </summary>
         public static List<int> BLL_GetHokmCount(string rawyID)
         {
             string str = DALFS.Helper.FindRecordByKey(DataPath.RawyHokmStatTBX, rawyID, DataPath.RawyHokmStat_IDIndexFile, 0);
+            if (str == "") return new List<int>();
             string[] arrCounts = str.Split(new char[] { '\t' }, 2);
 
             string CountPart = arrCounts[1];
@@ -778,6 +778,7 @@ namespace BussinessLogicForwardLayer
         public static List<int> BLL_GetAhadithBySa7abaCount(string rawyID)
         {
             string str = DALFS.Helper.FindRecordByKey(DataPath.RawyTorokRowayaStatTBX, rawyID, DataPath.RawyTorokRowayaStat_IDIndexFile, 0);
+            if (str == "") return new List<int>();
             string[] arrCounts = str.Split(new char[] { '\t' }, 2);
 
             string CountPart = arrCounts[1];

@@ -54,7 +54,8 @@ public class AlemTests
         var input = new AlemSearchInput { Name = "أحمد" };
         Assert.Equal(new[] { "5" }, Ids(input));
         Assert.Equal("احمد", input.Name);
-        Assert.Throws<IndexOutOfRangeException>(() => Ids(new AlemSearchInput { Name = "  " }));
+        // A name of spaces only takes no part in the search.
+        Assert.Empty(Ids(new AlemSearchInput { Name = "  " }));
     }
 
     [Fact]

@@ -80,6 +80,7 @@ public class RawyTests
         // Every given criterion must hold; a name that matches nothing still filters.
         Assert.Equal("1,3,5", Ids(new ERawy { Nasab = "القرشي", Tabaka = 1 }));
         Assert.Equal("", Ids(new ERawy { Name = "زيد", Tabaka = 1 }));
+        Assert.Equal("", Ids(new ERawy { Name = "  ", Konya = " " }));
     }
 
     [Fact]
@@ -103,6 +104,7 @@ public class RawyTests
     public void NameCheckRules()
     {
         Assert.False(BRawy.BLL_CheckRawyName(""));
+        Assert.False(BRawy.BLL_CheckRawyName("  ") || BRawy.BLL_CheckRawyBadeel("  ") || BRawy.BLL_CheckRawyShohraa("  ") || BRawy.BLL_CheckRawyKonyia2("  "));
         // Hamza and final ya are normalised on both sides.
         Assert.True(BRawy.BLL_CheckRawyName("علي بن ابي طالب"));
         // "بن" at the start is read as "ابن".
@@ -128,6 +130,9 @@ public class RawyTests
         Assert.StartsWith("2\tعبد الرحمن بن صخر الدوسي\tأبو هريرة\t", BRawy.BBL_Get_RawyNameByRayID("2"));
         Assert.Equal(new[] { 1, 1, 0, 0, 1, 0 }, BRawy.BLL_GetHokmCount("10"));
         Assert.Equal(new[] { 1, 0, 0, 2 }, BRawy.BLL_GetAhadithBySa7abaCount("10"));
+        // A narrator with no statistics record has no counts.
+        Assert.Empty(BRawy.BLL_GetHokmCount("20"));
+        Assert.Empty(BRawy.BLL_GetAhadithBySa7abaCount("20"));
     }
 
     [Fact]
