@@ -64,8 +64,9 @@ namespace BussinessLogicForwardLayer
                 Match titleMatch = matchRE.Match(sbSentence.ToString());
                 while (titleMatch.Success)
                 {
-                    // first remove end and beginning markers
-                    string RawAya = ArabicText.RemoveTshkeel(titleMatch.Value.Replace("/3", "").Replace("/3", "").Trim());
+                    // first remove end and beginning markers, and any '،' at either end, so a single
+                    // verse followed by a comma is looked up as one verse
+                    string RawAya = ArabicText.RemoveTshkeel(titleMatch.Value.Replace("/3", "").Replace("/3", "").Trim().Trim('،', ' '));
 
                     // A verse already resolved is skipped, so each distinct quotation is looked up
                     // once and a repeated miss is not added to the missing list twice.
@@ -187,7 +188,7 @@ namespace BussinessLogicForwardLayer
                 {
                     Original = titleMatch.Value;
                     Replace = ArabicText.RemoveTshkeel(
-                            titleMatch.Value.Replace("/3", "").Trim());
+                            titleMatch.Value.Replace("/3", "").Trim().Trim('،', ' '));
                     // c is the document position of the match start: sentence start plus the
                     // offset in the sentence text.
                     c = (int)start + titleMatch.Index;
@@ -237,6 +238,7 @@ namespace BussinessLogicForwardLayer
                             MapGenuineAyaToWrittenOne(Replace, ref mergedTxt);
 
                         // prepare the string that is to be replaced
+                        Replacewith = "";
                         foreach (QuranAyaTakhreegRow row in tbl)
                         {
                             // Each row adds " {verse} [sora:verse]", so a verse found twice reads
@@ -292,7 +294,6 @@ namespace BussinessLogicForwardLayer
                             // The range end moves by the length difference, so the next Range call
                             // still covers the whole rewritten sentence.
                             end = (int)end - Original.Length + Replacewith.Length;
-                            Replacewith = "";
 
                             if ((int)c + 1 < strSentence.Length)
                             {
@@ -431,8 +432,9 @@ namespace BussinessLogicForwardLayer
                 if (tblCurrentAya == null)
                     return default(T);
 
-                // Duplicate parts throw here because the dictionary key must be unique.
-                DictAyat.Add(arrAya[i], tblCurrentAya);
+                // A part written twice gets its own entry: the key is padded with one space per
+                // position, which the word split in MapGenuineAyaToWrittenOne drops again.
+                DictAyat.Add(arrAya[i].Trim() + new string(' ', i), tblCurrentAya);
             }
 
             HashSet<string> setSora = DetermineCommonSora(DictAyat);

@@ -141,7 +141,9 @@ public class CitingTests
         // Over 250 characters with its diacritics: the whole quotation is still replaced.
         Assert.Equal("وفي الفاتحة  {بسم الله الرحمن الرحيم(1) الحمد لله رب العالمين(2) الرحمن الرحيم(3) مالك يوم الدين(4) إياك نعبد وإياك نستعين(5)"
             + " اهدنا الصراط المستقيم(6) صراط الذين أنعمت عليهم غير المغضوب عليهم ولا الضالين(7)} [الفاتحة:1-7] كلها.", lines[2]);
-        Assert.Equal(5, found.Rows.Count);
+        // A trailing comma leaves one verse; a part written twice is still its own verse.
+        Assert.Equal("وقال  {قل هو الله أحد} [الإخلاص:1] وقال  {الرحمن الرحيم(1) الحمد لله رب العالمين(2) الرحمن الرحيم(3)} [الفاتحة:1-3].", lines[3]);
+        Assert.Equal(7, found.Rows.Count);
 
         w = new WordLoader(Doc("Ayat.txt"));
         dict = Quran.BLL_TakreegRasaelAyat(w, new DS_Main.KeyValueDataTable(), true);
