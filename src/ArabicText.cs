@@ -90,7 +90,7 @@ namespace BussinessLogicForwardLayer
             // Comma-separated parts (Latin or Arabic comma) match when any part of the original
             // starts with any part of the prefix.
             if (originalString.Trim() == startOfText.Trim()) return true;
-            string[] startOfText_List = startOfText.Split(new char[] { ',', '،' });
+            string[] startOfText_List = startOfText.Split(new char[] { ',', '،' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
             string[] originalString_List = originalString.Split(new char[] { ',', '،' });
             foreach (string sss in originalString_List)
             {

@@ -432,7 +432,8 @@ namespace BussinessLogicForwardLayer
 
         #region GetAthar
         /// <summary>
-        /// Pulls the passage of HadithID from its page, from the "$ID" marker to the next "*".
+        /// Pulls the passage of HadithID, from the "$ID" marker to the next "*", out of the text
+        /// HadithText takes from its page.
         /// </summary>
         public static string GetAtharString(string BookID, string HadithID)
         {
@@ -515,10 +516,11 @@ namespace BussinessLogicForwardLayer
                     // already used.
                     lstVisitedWords.Add(LastWord);
                     CurrWord = new CurrentWord(NewWord, (int)dvRow[3]);
-                    // The pre-increment changes CurrLevel for this frame too, so every later
-                    // sibling in this loop is checked one level deeper.
-                    if (CheckPath(dvTempTable, CurrWord, LevelCount, ++CurrLevel, InputDelta, lstVisitedWords))
+                    // Every sibling in this loop is tried at the next level, and a branch that
+                    // fails frees the word it marked.
+                    if (CheckPath(dvTempTable, CurrWord, LevelCount, CurrLevel + 1, InputDelta, lstVisitedWords))
                         return true;
+                    lstVisitedWords.Remove(LastWord);
                 }
             }
 
@@ -641,9 +643,9 @@ namespace BussinessLogicForwardLayer
 
             string PageText = GetPage(BookID, pageNumber);
 
-            // There is no digit guard here, unlike GetAtharString, so "$12" can also match "$123"
-            // if it comes first. Newlines are not bridged either.
-            Regex objPat = new Regex(@"\$" + hadithID + ".*?" + @"\*");
+            // "[^0-9]" after the ID stops "$12" from matching inside "$123", and Singleline lets
+            // "." cross line breaks, as in GetAtharString.
+            Regex objPat = new Regex(@"\$" + hadithID + "[^0-9].*?" + @"\*", RegexOptions.Singleline);
             Match objMatch = objPat.Match(PageText);
 
             return objMatch.Value;
