@@ -266,7 +266,7 @@ namespace BussinessLogicForwardLayer
         /// </summary>
         public static void BLL_AqwalSearch(bool flagMotabeq, string qawl, string Shohra, AqwalSearchDataTable AqwalMatchesTable)
         {
-            List<int> indexies = null; ;
+            List<int> indexies = null;
             if (Shohra != "")
             {
                 List<string> listAlemIDs = new List<string>();

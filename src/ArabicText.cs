@@ -221,7 +221,7 @@ namespace BussinessLogicForwardLayer
             // Text between the first /20 and the next /27, on one line since . excludes newline;
             // empty when absent.
             Regex _reg = new Regex("(?<=/20).*?(?=/27)");
-            Match _m = _reg.Match(HadithText.ToString());
+            Match _m = _reg.Match(HadithText);
 
             return _m.Value.RemoveTarmeez_LeaveTashkeel();
         }
@@ -231,7 +231,7 @@ namespace BussinessLogicForwardLayer
             // Starts at the first /27 and stops at the next one, so the text before /20 is never
             // part of it.
             Regex _reg = new Regex("(?<=/27).*?(?=/27)");
-            Match _m = _reg.Match(HadithText.ToString());
+            Match _m = _reg.Match(HadithText);
             return _m.Value.RemoveTarmeez_LeaveTashkeel();
         }
     }

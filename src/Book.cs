@@ -819,7 +819,7 @@ namespace BussinessLogicForwardLayer
                             objRow.BookName = currentBookName;
                             objRow.Author = currentAuthor;
                             objRow.Takhreeg = currentTakhreeg;
-                                objRow.Taraf = DALFS.Helper.TarafBookByBHID(objRow.BookID + "_" + objRow.HID, BlockType.Hadith); ;
+                                objRow.Taraf = DALFS.Helper.TarafBookByBHID(objRow.BookID + "_" + objRow.HID, BlockType.Hadith);
                             objRow.ID = ++id;
                             tblTakhreeg.Rows.Add(objRow);
                         }
@@ -850,7 +850,7 @@ namespace BussinessLogicForwardLayer
             string[] arrKeywordContextBlocks;
             // Find all existing books
             string[] arrBooksFileContents;
-            bool flagAllExist = CheckAllKewordsExist(bookIDs_spacedQuery.ToString(), objSearch.Keywords, out arrBooksFileContents);
+            bool flagAllExist = CheckAllKewordsExist(bookIDs_spacedQuery, objSearch.Keywords, out arrBooksFileContents);
             if (!flagAllExist)
             {
                 return;

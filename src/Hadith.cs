@@ -271,7 +271,7 @@ namespace BussinessLogicForwardLayer
                     {
                         //initialize for each occurrence
                         Result = new DS_Main.TakhreegDataTable();
-                        string hadithText = m.Value.Replace("/4", "").Replace("/4", "").Trim();
+                        string hadithText = m.Value.Replace("/4", "").Trim();
 
                         // A passage seen earlier is skipped. The check uses the same key that keeps
                         // only Arabic characters as the entries are stored under.
@@ -357,7 +357,7 @@ namespace BussinessLogicForwardLayer
                 // The next search starts at startIndex, the end of the previous match in
                 // sentenceText, which is updated after a replacement. NextMatch is not used
                 // because it would scan the original string.
-                for (Match m = r.Match(sentenceText.ToString()); m.Success; m = r.Match(sentenceText, startIndex))
+                for (Match m = r.Match(sentenceText); m.Success; m = r.Match(sentenceText, startIndex))
                 {
                     takhreeg_Text = "";
                     takhreeg_quran = m.Value;

@@ -66,7 +66,7 @@ namespace BussinessLogicForwardLayer
                 {
                     // first remove end and beginning markers, and any '،' at either end, so a single
                     // verse followed by a comma is looked up as one verse
-                    string RawAya = ArabicText.RemoveTshkeel(titleMatch.Value.Replace("/3", "").Replace("/3", "").Trim().Trim('،', ' '));
+                    string RawAya = ArabicText.RemoveTshkeel(titleMatch.Value.Replace("/3", "").Trim().Trim('،', ' '));
 
                     // A verse already resolved is skipped, so each distinct quotation is looked up
                     // once and a repeated miss is not added to the missing list twice.

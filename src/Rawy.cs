@@ -48,7 +48,6 @@ namespace BussinessLogicForwardLayer
             drRawy.RawyNasab = obRawy.Nasab;
             drRawy.RawyWasf = obRawy.Wasf;
             drRawy.RawyMazhab = obRawy.Mazhab;
-            drRawy.RawyNasab = obRawy.Nasab;
             drRawy.Rotba = Convert.ToByte(obRawy.Rotba);
             drRawy.RawyWasfRotba = obRawy.WasfRotba;
             drRawy.Tabka = obRawy.Tabaka;
@@ -154,7 +153,7 @@ namespace BussinessLogicForwardLayer
                     sb.Append(arrString[i] + " ");
                 }
             }
-            string konya = konya = sb.ToString().Trim();
+            string konya = sb.ToString().Trim();
             // Each record read from the offsets is handed to this delegate. A record counts as a
             // match only by prefix, after both sides are normalised.
             DALFS.DelNotifyRawy delShouldRawyClick = (obj =>
@@ -238,7 +237,7 @@ namespace BussinessLogicForwardLayer
                     sb.Append(arrName[i] + " ");
                 }
             }
-            string Name = Name = sb.ToString().Trim();
+            string Name = sb.ToString().Trim();
             DALFS.DelNotifyRawy delShouldRawyClick = (obj =>
             {
                 if (ArabicText.Removeyaa2(ArabicText.RemoveHamazaat(obj.Name)).StartsWith(ArabicText.Removeyaa2(ArabicText.RemoveHamazaat(Name))))
@@ -290,7 +289,7 @@ namespace BussinessLogicForwardLayer
                     sb.Append(arrBadeel[i] + " ");
                 }
             }
-            string Badeel = Badeel = sb.ToString().Trim();
+            string Badeel = sb.ToString().Trim();
             DALFS.DelNotifyRawy delShouldRawyClick = (obj =>
             {
                 if (ArabicText.Removeyaa2(ArabicText.RemoveHamazaat(obj.Badeel)).StartsWith(ArabicText.Removeyaa2(ArabicText.RemoveHamazaat(Badeel))))
@@ -573,7 +572,6 @@ namespace BussinessLogicForwardLayer
             // text fields above.
             if (!string.IsNullOrWhiteSpace(objRawy.BaladEkama))
             {
-                objRawy.BaladEkama = (objRawy.BaladEkama);
                 string line = objRawy.BaladEkama;
                 string[] arrString = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 int offsetInArrString = 0;
@@ -584,7 +582,6 @@ namespace BussinessLogicForwardLayer
             }
             if (!string.IsNullOrWhiteSpace(objRawy.BaladWafa))
             {
-                objRawy.BaladWafa = (objRawy.BaladWafa);
                 string line = objRawy.BaladWafa;
                 string[] arrString = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 int offsetInArrString = 0;
