@@ -28,17 +28,15 @@ namespace BussinessLogicForwardLayer
             // Seeded with a space so the look-back below always has a previous char; Trim removes
             // it at the end.
             StringBuilder _sBuilder = new StringBuilder(" ");
-            char _c;
             int _i;
             foreach (char c in InputText)
             {
-                _c = c;
-                _i = _c;
+                _i = c;
                 if ((_i >= _ArabicLettersStartIndex && _i <= _ArabicLettersEndIndex) || (_i == '\t' || _i == '\n' || _i == '\r' || _i == ' '))
                 {
                     if (_i != '\t' && _i != '\n' && _i != '\r' && _i != ' ')
                     {
-                        _sBuilder.Append(_c);
+                        _sBuilder.Append(c);
                     }
                     else
                     {
@@ -46,7 +44,7 @@ namespace BussinessLogicForwardLayer
                         // a space is never followed by more whitespace, though a tab or newline
                         // can be.
                         if (_sBuilder[_sBuilder.Length - 1] != ' ')
-                            _sBuilder.Append(_c);
+                            _sBuilder.Append(c);
                     }
                 }
             }
@@ -61,8 +59,7 @@ namespace BussinessLogicForwardLayer
         public static string RemoveHamazaat(this string allText)
         {
             StringBuilder _sBuilder = new StringBuilder(allText);
-            string _sAfterRemoval = _sBuilder.Replace('أ', 'ا').Replace('آ', 'ا').Replace('إ', 'ا').ToString();
-            return _sAfterRemoval;
+            return _sBuilder.Replace('أ', 'ا').Replace('آ', 'ا').Replace('إ', 'ا').ToString();
         }
 
         /// <summary>
@@ -120,8 +117,7 @@ namespace BussinessLogicForwardLayer
                         _sBuilder[i] = "بن";
             }
 
-            string _sAfterRemoval = string.Join(" ",_sBuilder);
-            return _sAfterRemoval;
+            return string.Join(" ",_sBuilder);
         }
 
         public static string RemoveTarmeez_LeaveTashkeel(this string InputText)

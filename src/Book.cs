@@ -388,8 +388,7 @@ namespace BussinessLogicForwardLayer
             bookIDs = "," + bookIDs + ",";
             DelNotifyLine getNextChild = new DelNotifyLine((line) =>
             {
-                DataEntityLayer.Book currentBook = new DataEntityLayer.Book();
-                currentBook = DALFS.Extensions.ToBook(line, '\t');
+                DataEntityLayer.Book currentBook = DALFS.Extensions.ToBook(line, '\t');
                 if (bookIDs.Contains("," + currentBook.BookID + ","))
                 {
                     List_AllBooks.Add(currentBook);
@@ -416,8 +415,7 @@ namespace BussinessLogicForwardLayer
 
             DelNotifyLine getNextChild = new DelNotifyLine((line) =>
             {
-                DataEntityLayer.Book currentBook = new DataEntityLayer.Book();
-                currentBook = DALFS.Extensions.ToBook(line, '\t');
+                DataEntityLayer.Book currentBook = DALFS.Extensions.ToBook(line, '\t');
                 if (bookIDs.Contains("," + currentBook.BookID + ",") || bookIDs == ",,")
                 {
                     List_AllBooks.Add(currentBook.BookID);
@@ -466,7 +464,6 @@ namespace BussinessLogicForwardLayer
             string strLine = "";
             DelNotifyLine getNextLine = new DelNotifyLine((line) =>
             {
-                string[] LineParts = line.Split('\t');
                 strLine = line;
             });
 
@@ -1129,7 +1126,6 @@ namespace BussinessLogicForwardLayer
                 // Commas around the whole file let whole-word Contains match the first and last
                 // entries too.
                 string bookContents = "," + reader.ReadToEnd() + ",";
-                string[] arrKeywordParts = null;
                 string[] arrKeywordWords = null;
                 StringBuilder spaceSeparatedKeywordWords = null;
                 string keywordWord = "";
@@ -1139,8 +1135,7 @@ namespace BussinessLogicForwardLayer
                     if (keywordWord.Contains(','))
                     {
                         spaceSeparatedKeywordWords = new StringBuilder();
-                        arrKeywordParts = keywordWord.Split(',');
-                        arrKeywordWords = arrKeywordParts;
+                        arrKeywordWords = keywordWord.Split(',');
                         foreach (string currentWord in arrKeywordWords)
                         {
                             if (bookContents.Contains("," + currentWord + ","))

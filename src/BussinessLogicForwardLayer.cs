@@ -32,16 +32,16 @@ namespace BussinessLogicForwardLayer
             // Reading both maxima forces them to load from the index headers now, so the
             // CurrentPageNumber range check has a real upper bound; while the maximum is still -1,
             // every page number fails that check.
-            string MaxPN = MaxHadithNumber;
-            // MaxPN is never used; only the lazy loading done by the getter matters here.
-            MaxPN = MaxPageNumber;
+            _ = MaxHadithNumber;
+            // The values are discarded; only the lazy loading done by the getters matters here.
+            _ = MaxPageNumber;
 
         }
         public BookDisplay(string bookID, string pageNumber)
         {
             BookID = bookID;
-            string MaxPN = MaxHadithNumber;
-            MaxPN = MaxPageNumber;
+            _ = MaxHadithNumber;
+            _ = MaxPageNumber;
             // Runs after the maxima are loaded, so an out-of-range page number throws here instead
             // of being compared against -1.
             CurrentPageNumber = pageNumber; 
@@ -78,8 +78,7 @@ namespace BussinessLogicForwardLayer
                 // does any number above the maximum.
                 if (intValue > _maxPageNumber || intValue<1)
                 {
-                    Exception Ex = new Exception("The new PageNumber Is not valid");
-                    throw Ex;
+                    throw new Exception("The new PageNumber Is not valid");
                 }
                 _pageNumber = intValue;
 
@@ -206,8 +205,7 @@ namespace BussinessLogicForwardLayer
                 // field changes.
                 if (value==BlockType.IntroBook || value==BlockType.NiceChapter)
                 {
-                    Exception Ex = new Exception("Hadth Type not supported");
-                    throw Ex;
+                    throw new Exception("Hadth Type not supported");
                 }
                 _hadithType= value; 
             }
@@ -233,10 +231,9 @@ namespace BussinessLogicForwardLayer
                 _virtualHadithIndexFilePath = DataPath.Book_HadithType_HIDIndexFile(BookID, _hadithType);
                 _virtualPageIndexFilePath = DataPath.Book_HadithType_PageNumberIndexFile(BookID, _hadithType);
                 _virtualPageTBXPath = DataPath.Book_HadithTypeTBX(BookID, _hadithType);
-                // Forces both maxima to load from the category indexes; the variable itself is
-                // unused.
-                string MaxPN = MaxHadithNumber;
-                MaxPN = MaxPageNumber; 
+                // Forces both maxima to load from the category indexes.
+                _ = MaxHadithNumber;
+                _ = MaxPageNumber;
             }
 
         }       
@@ -366,8 +363,8 @@ namespace BussinessLogicForwardLayer
                 _virtualHadithIndexFilePath = DataPath.Book_HokmType_HIDIndexFile(BookID, _hokmType);
                 _virtualPageIndexFilePath = DataPath.Book_HokmType_PageNumberIndexFile(BookID, _hokmType);
                 _virtualPageTBXPath = DataPath.Book_HokmTypeTBX(BookID, _hokmType);
-                string MaxPN = MaxHadithNumber;
-                MaxPN = MaxPageNumber;
+                _ = MaxHadithNumber;
+                _ = MaxPageNumber;
             }
 
         }  

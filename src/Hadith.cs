@@ -304,7 +304,7 @@ namespace BussinessLogicForwardLayer
 
                 return DictTakhreeg;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return null;
             }
@@ -649,15 +649,12 @@ namespace BussinessLogicForwardLayer
             }
 
             char firstChar = 'N';
-            string Shar7 = "";
-            Shar7 = Criteria.StartPattern;
             // 'N' means no opening words were given. A pattern that starts with the letter N gets
             // the same treatment.
             if (Criteria.StartPattern != string.Empty)
                 firstChar = Criteria.StartPattern.Trim()[0];
 
 
-            string[] arrWords = null;
             if (firstChar == 'N')
             {
                 DelNotifyCluster delNotifyCluster = delegate(DataEntityLayer.Cluster currentCluster)
@@ -990,8 +987,7 @@ namespace BussinessLogicForwardLayer
             if (totalOFFSETS == null || totalOFFSETS.Count == 0)
                 return 0;
             totalOFFSETS.IntersectWith(OffsetsForSanads);
-            int clusterAhadith = totalOFFSETS.Count;
-            return clusterAhadith;
+            return totalOFFSETS.Count;
         }
 
         #region Privates
@@ -1114,7 +1110,7 @@ namespace BussinessLogicForwardLayer
             {
                 ID = USanad.RawyID,
                 Rank = USanad.Rank,
-                Rotba = (int)USanad.Rotba,
+                Rotba = USanad.Rotba,
                 Shohra = USanad.Shohra
             };
             return RawyObj;

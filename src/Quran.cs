@@ -42,7 +42,6 @@ namespace BussinessLogicForwardLayer
         {
             int sentenceCount = WinWordObj.my_doc.Sentences.Count;
 
-            List<string> listBlocks = new List<string>();
             Dictionary<string, QuranAyaTakhreegDataTable> DictTakhreeg =
                                 new Dictionary<string, QuranAyaTakhreegDataTable>();
             QuranAyaTakhreegDataTable tblAyaTakhreeg = null;
@@ -163,7 +162,6 @@ namespace BussinessLogicForwardLayer
             object start = null; // start
             object end = null; // end
             object c = null;
-            object c1 = null;
             string Replace = "";
             string Replacewith = "";
             string Original = "";
@@ -290,7 +288,6 @@ namespace BussinessLogicForwardLayer
                             // decrease the offset and increase the length of matched string
                             Idx -= Original.Length;
                             Idx += Replacewith.Length;
-                            c1 = (int)c + Replacewith.Length;
                             // The range end moves by the length difference, so the next Range call
                             // still covers the whole rewritten sentence.
                             end = (int)end - Original.Length + Replacewith.Length;
@@ -361,8 +358,7 @@ namespace BussinessLogicForwardLayer
             // for word to the written text and narrows GenuineAya to that run. For written "a b"
             // and genuine "x a b y" the result is "a b". With no match GenuineAya is left
             // unchanged.
-            string AyaToMatch = AyaToReplace;
-            string[] arrAyaToMatch = AyaToMatch.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] arrAyaToMatch = AyaToReplace.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             string[] arrGenuineAya = GenuineAya.Split(new char[] { ' ' });
 
             for (int i = 0; i < arrGenuineAya.Length; i++)

@@ -612,10 +612,9 @@ namespace BussinessLogicForwardLayer
                 for (int i = offsetInArrString; i < arrString.Length; i++)
                     rawyOffset.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Rawy_KarabaIndexFile, arrString[i], FileLookupType.SubString));
             }
-            DataEntityLayer.Rawy tempObjectRawy = new DataEntityLayer.Rawy();
             // Rawy is a struct, so tempObjectRawy is a copy: the assignments below leave objRawy's
             // blank criteria blank for the next record.
-            tempObjectRawy = objRawy;
+            DataEntityLayer.Rawy tempObjectRawy = objRawy;
             // Serial number written to Mosalsal, counting matched rows from 1 in the order the
             // records are read.
             int counter = 0;
@@ -967,8 +966,7 @@ namespace BussinessLogicForwardLayer
         private static List<int> GetRawyClustersOffsets(string rawyID)
         {
 
-            List<int> lstLinesOffsets = null;
-            lstLinesOffsets = DALFS.Helper.OffsetsByIndexKey(DataPath.RawyAhadith_RawyIDIndexFile, rawyID, FileLookupType.SubString);
+            List<int> lstLinesOffsets = DALFS.Helper.OffsetsByIndexKey(DataPath.RawyAhadith_RawyIDIndexFile, rawyID, FileLookupType.SubString);
             if (lstLinesOffsets != null && lstLinesOffsets.Count > 0) return lstLinesOffsets;
             else return new List<int>();
         }
@@ -999,7 +997,6 @@ namespace BussinessLogicForwardLayer
         public static void BLL_DistinctTabka(DS_Main.DistinctTabkaDataTable Table)
         {
             string[] parts = DALFS.IndexFile.GetAllLine(DataPath.Rawy_TabakaIndexFile);
-            string[] output = new string[parts.Length];
             for (int i = 0; i < parts.Length; i++)
             {
                 DS_Main.DistinctTabkaRow dr = Table.NewDistinctTabkaRow();

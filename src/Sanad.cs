@@ -29,7 +29,7 @@ namespace BussinessLogicForwardLayer
             }
             else
             {
-                rawy.Rotba = (int)Int16.Parse(SLR.Rotba);
+                rawy.Rotba = Int16.Parse(SLR.Rotba);
             }
 
             rawy.Shohra = SLR.Shohra;
@@ -54,7 +54,7 @@ namespace BussinessLogicForwardLayer
             }
             else
             {
-                rawy.Rotba = (int)SLR.Rotba;
+                rawy.Rotba = SLR.Rotba;
             }
 
             rawy.Shohra = SLR.Shohra;
@@ -169,8 +169,7 @@ namespace BussinessLogicForwardLayer
         /// </summary>
         public static List<DataEntityLayer.Sanad> FillSanadStatistics(DS_Main.HadithSanadWithBHIDDataTable sanadtbl)
         {
-            DataView dvSanadList = new DataView();
-            dvSanadList = sanadtbl.DefaultView;
+            DataView dvSanadList = sanadtbl.DefaultView;
             dvSanadList.Sort = "SanadID, Rank";
 
             // An empty string marks "no sanad started yet", so the first row does not flush an

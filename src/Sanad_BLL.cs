@@ -143,9 +143,8 @@ namespace BussinessLogicForwardLayer
                 if (DataEntityLayer.Constants.ForbiddenRawyIDs.Contains(RowahOfSanad)) return;
 
                 DS_Main.RawyRow currentRawyRow;
-                DelNotifyRawy delNotify = null;
                 List<string> rawyIds = new List<string>(subSanad.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
-                delNotify = new DelNotifyRawy(rawy =>
+                DelNotifyRawy delNotify = new DelNotifyRawy(rawy =>
                 {
                     // A narrator is skipped if it is already in the table or is one of the
                     // searched narrators, so repeated matches across chains add each narrator only
@@ -188,9 +187,8 @@ namespace BussinessLogicForwardLayer
 
                 DS_Main.RawyRow currentRawyRow;
 
-                DelNotifyRawy delNotify = null;
                 List<string> rawyIds = new List<string>(subSanad.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
-                delNotify = new DelNotifyRawy(rawy =>
+                DelNotifyRawy delNotify = new DelNotifyRawy(rawy =>
                 {
                     if (dtRawy.ContainsID(rawy.ID) || rawyIds.Contains(rawy.ID.ToString())) return;
                     currentRawyRow = dtRawy.NewRawyRow();
@@ -271,8 +269,7 @@ namespace BussinessLogicForwardLayer
         /// </summary>
         public static int[] GetClusterOffsets(string clusterID)
         {
-            List<int> hadithOffsets = null;
-            hadithOffsets = Helper.OffsetsByIndexKey(DataPath.Sanad_ClusterIDIndexFile,
+            List<int> hadithOffsets = Helper.OffsetsByIndexKey(DataPath.Sanad_ClusterIDIndexFile,
                                                             clusterID, FileLookupType.BinaryMain,
                                                             IndexingLevel.FolderAvgLevel);
 
@@ -372,8 +369,7 @@ namespace BussinessLogicForwardLayer
 
         public static void AddSanadClusterAhadithToDisplay(DataEntityLayer.Hadith hadith, int? rawyID, DS_Main.TakhreegDataTable HadithTable)
         {
-            DS_Main.TakhreegRow dr;
-            dr = HadithTable.NewTakhreegRow();
+            DS_Main.TakhreegRow dr = HadithTable.NewTakhreegRow();
 
             dr.BookID = hadith.BookID;
             dr.BookName = hadith.BookName;
