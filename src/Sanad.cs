@@ -174,7 +174,7 @@ namespace BussinessLogicForwardLayer
 
             // An empty string marks "no sanad started yet", so the first row does not flush an
             // empty Sanad.
-            string strBHID = "";
+            string strSanadID = "";
             DS_Main.HadithSanadWithBHIDRow currentSLRow = default(DS_Main.HadithSanadWithBHIDRow);
             List<DataEntityLayer.Sanad> ListOfSanads = new List<DataEntityLayer.Sanad>();
             DataEntityLayer.Sanad currentSanad = new DataEntityLayer.Sanad();
@@ -185,37 +185,37 @@ namespace BussinessLogicForwardLayer
                 currentSLRow = (DS_Main.HadithSanadWithBHIDRow)Dr.Row;
                 currentRawy = Sanad.FillRawy(currentSLRow);
 
-                if (currentSLRow.SanadID.ToString() != strBHID)
+                if (currentSLRow.SanadID.ToString() != strSanadID)
                 {
-                    if (strBHID != "")
+                    if (strSanadID != "")
                     {
-                        currentSanad.SanadID = Int32.Parse(strBHID);
-                        //'Reverse the list
+                        currentSanad.SanadID = Int32.Parse(strSanadID);
+                        // Reverse the list
                         lstCurrentRowah.Reverse();
                         currentSanad.Rowah = lstCurrentRowah;
-                        //'Create a new list to fill
+                        // Create a new list to fill
                         lstCurrentRowah = new List<DataEntityLayer.Rawy>();
-                        //'Add the sanad to sanads' list
+                        // Add the sanad to sanads' list
                         ListOfSanads.Add(currentSanad);
-                        //'Create new sanad
+                        // Create new sanad
                         currentSanad = new DataEntityLayer.Sanad();
                     }
-                    //'Set new BHID
-                    strBHID = currentSLRow.SanadID.ToString();
+                    // Set new SanadID
+                    strSanadID = currentSLRow.SanadID.ToString();
                 }
 
-                //'Add rawy to current list
+                // Add rawy to current list
                 lstCurrentRowah.Add(currentRawy);
 
                 // The last row closes the final sanad, because no later SanadID change will flush
                 // it. An empty table never enters the loop and returns an empty list.
                 if ((dvSanadList[dvSanadList.Count - 1]) == (Dr))
                 {
-                    currentSanad.SanadID = Int32.Parse(strBHID);
-                    //'Reverse the list
+                    currentSanad.SanadID = Int32.Parse(strSanadID);
+                    // Reverse the list
                     lstCurrentRowah.Reverse();
                     currentSanad.Rowah = lstCurrentRowah;
-                    //'Add the sanad to sanads' list
+                    // Add the sanad to sanads' list
                     ListOfSanads.Add(currentSanad);
                 }
             }
