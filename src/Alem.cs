@@ -296,7 +296,7 @@ namespace BussinessLogicForwardLayer
                 List<int> qawlIndexies = null;
                 HashSet<int> finalIndexies = new HashSet<int>();
                 bool first = true;
-                bool sofJaydan = true;
+                bool allWordsFound = true;
                 foreach (string word in arr)
                 {
                     qawlIndexies = DALFS.Helper.OffsetsByIndexKey(DataPath.AlemQawl_QawlIndexFile, ArabicText.RemoveHamazaat(word));
@@ -305,7 +305,7 @@ namespace BussinessLogicForwardLayer
                     // match.
                     if (qawlIndexies != null && qawlIndexies.Count == 0)
                     {
-                        sofJaydan = false;
+                        allWordsFound = false;
                         break;
                     }
                     // The first word seeds the set; each later word intersects it.
@@ -319,21 +319,21 @@ namespace BussinessLogicForwardLayer
                     else finalIndexies.IntersectWith(qawlIndexies);
                     if (finalIndexies.Count == 0)
                     {
-                        sofJaydan = false;
+                        allWordsFound = false;
                         break;
                     }
                     first = false;
                 }
 
-                if (!sofJaydan)
+                if (!allWordsFound)
                     return;
 
                 // The scholar restriction is applied only after all words have matched.
                 if (indexies != null)
                     finalIndexies.IntersectWith(indexies);
 
-                int[] offsetIndexies1 = new int[finalIndexies.Count];
-                finalIndexies.CopyTo(offsetIndexies1);
+                int[] qawlOffsets = new int[finalIndexies.Count];
+                finalIndexies.CopyTo(qawlOffsets);
                 DelNotifyAlemAqwal d;
 
                 // The index narrows candidates word by word; this final check compares the whole
@@ -349,7 +349,7 @@ namespace BussinessLogicForwardLayer
                             AddAlemAqwalToDisplay(alemQawlDetails, AqwalMatchesTable);
                     };
 
-                DALFS.DataFile.ReadTBXRecordsByOffsets(DataPath.AlemQawlTBX, offsetIndexies1, AlemQawlAttributes.ID, d);
+                DALFS.DataFile.ReadTBXRecordsByOffsets(DataPath.AlemQawlTBX, qawlOffsets, AlemQawlAttributes.ID, d);
 
             }
         }
@@ -401,30 +401,30 @@ namespace BussinessLogicForwardLayer
         /// Each index line starts with its key, so the first tab field gives one distinct tabaqa
         /// per line; it has to be an integer.
         /// </summary>
-        public static void BLL_AlemTabka(AlemTabkaDataTable DT2)
+        public static void BLL_AlemTabka(AlemTabkaDataTable AlemTabkaTable)
         {
             string[] lines = DALFS.IndexFile.GetAllLine(DataPath.Alem_TabakaIndexFile);
             AlemTabkaRow row = null;
             foreach (string line in lines)
             {
-                row = DT2.NewAlemTabkaRow();
+                row = AlemTabkaTable.NewAlemTabkaRow();
                 row.Tabka = int.Parse(line.Split('\t')[0]);
-                DT2.Rows.Add(row);
+                AlemTabkaTable.Rows.Add(row);
             }
         }
 
         /// <summary>
         /// One row per distinct death year in the index, in index file order.
         /// </summary>
-        public static void BLL_AlemWafah(AlemWafahDataTable DT3)
+        public static void BLL_AlemWafah(AlemWafahDataTable AlemWafahTable)
         {
             string[] lines = DALFS.IndexFile.GetAllLine(DataPath.Alem_DateOfDeathIndexFile);
             AlemWafahRow row = null;
             foreach (string line in lines)
             {
-                row = DT3.NewAlemWafahRow();
+                row = AlemWafahTable.NewAlemWafahRow();
                 row.Wafah = int.Parse(line.Split('\t')[0]);
-                DT3.Rows.Add(row);
+                AlemWafahTable.Rows.Add(row);
             }
         }
     }

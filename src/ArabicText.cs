@@ -67,8 +67,8 @@ namespace BussinessLogicForwardLayer
         /// </summary>
         public static string Removeyaa2(this string allText)
         {
-            string _sBuilder = allText;
-            string[] words = _sBuilder.ToString().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            string result = allText;
+            string[] words = result.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < words.Length; i++)
             {
                 if (words[i].EndsWith("ي"))
@@ -76,11 +76,11 @@ namespace BussinessLogicForwardLayer
                     // Trim does not change the index used, so this relies on split words carrying
                     // no surrounding whitespace.
                     string wordAfter = words[i].Trim().Remove(words[i].Length - 1, 1).Insert(words[i].Length - 1, "ى");
-                    _sBuilder = Regex.Replace(_sBuilder, "(?<=^| )" + Regex.Escape(words[i]) + "(?= |$)", wordAfter);
+                    result = Regex.Replace(result, "(?<=^| )" + Regex.Escape(words[i]) + "(?= |$)", wordAfter);
                 }
             }
 
-            return _sBuilder;
+            return result;
         }
         public static bool IsStartingWith(this string originalString, string startOfText)
         {
@@ -89,11 +89,11 @@ namespace BussinessLogicForwardLayer
             if (originalString.Trim() == startOfText.Trim()) return true;
             string[] startOfText_List = startOfText.Split(new char[] { ',', '،' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
             string[] originalString_List = originalString.Split(new char[] { ',', '،' });
-            foreach (string sss in originalString_List)
+            foreach (string originalPart in originalString_List)
             {
                 foreach (string s in startOfText_List)
                 {
-                    if (sss.TrimStart().StartsWith(s)) return true;
+                    if (originalPart.TrimStart().StartsWith(s)) return true;
                 }
             }
             return false;
@@ -104,20 +104,20 @@ namespace BussinessLogicForwardLayer
         {
             // Splitting on single spaces keeps empty entries, so repeated spaces survive the Join
             // unchanged.
-            string[] _sBuilder = allText.Split(new char[]{' '});
+            string[] words = allText.Split(new char[]{' '});
 
             // Only the first word loses a leading ال.
-            if (_sBuilder[0].StartsWith("ال"))
-                _sBuilder[0] = _sBuilder[0].Substring(2);
+            if (words[0].StartsWith("ال"))
+                words[0] = words[0].Substring(2);
 
-            for (int i = 0; i < _sBuilder.Length; i++)
+            for (int i = 0; i < words.Length; i++)
             {
-                _sBuilder[i] = _sBuilder[i].RemoveHamazaat();
-                    if (_sBuilder[i] == "ابن")
-                        _sBuilder[i] = "بن";
+                words[i] = words[i].RemoveHamazaat();
+                    if (words[i] == "ابن")
+                        words[i] = "بن";
             }
 
-            return string.Join(" ",_sBuilder);
+            return string.Join(" ",words);
         }
 
         public static string RemoveTarmeez_LeaveTashkeel(this string InputText)

@@ -843,27 +843,27 @@ namespace BussinessLogicForwardLayer
         /// </summary>
         private static void GetBookMatches(HadithSearchInput objSearch, DelDisplayBookMatches objDel)
         {
-            string bookIDs_spacedQuery = objSearch.BookIDs;  
+            string bookID = objSearch.BookIDs;  
             string[] arrKeywordContextBlocks;
-            // Find all existing books
-            string[] arrBooksFileContents;
-            bool flagAllExist = CheckAllKewordsExist(bookIDs_spacedQuery, objSearch.Keywords, out arrBooksFileContents);
+            // The keywords present in the book, one slot per keyword
+            string[] arrTargetWords;
+            bool flagAllExist = CheckAllKewordsExist(bookID, objSearch.Keywords, out arrTargetWords);
             if (!flagAllExist)
             {
                 return;
             }
 
-            string currentFileContent = "";
+            string currentKeywords = "";
 
             String[] arrPageMatches = new string[objSearch.Keywords.Length];
-            // arrBooksFileContents.Length==arrKeywords.Length
-            for (int i = 0; i < arrBooksFileContents.Length; i++)
+            // arrTargetWords.Length==objSearch.Keywords.Length
+            for (int i = 0; i < arrTargetWords.Length; i++)
             {
-                currentFileContent = arrBooksFileContents[i];
+                currentKeywords = arrTargetWords[i];
 
                 // Each keyword's index content is filtered by lines for this book. Any keyword
                 // with no match ends the search, because every keyword must be found.
-                arrKeywordContextBlocks = Extensions.FindKeywordMatchingLines(currentFileContent, bookIDs_spacedQuery);
+                arrKeywordContextBlocks = Extensions.FindKeywordMatchingLines(currentKeywords, bookID);
                 arrPageMatches[i] = UnifyList(arrKeywordContextBlocks);
                 if (arrPageMatches[i] == "")
                     return;
@@ -992,8 +992,8 @@ namespace BussinessLogicForwardLayer
         /// </summary>
         private static KeywordBlockType InitBlockTypeMatches(string[] arrBlockTypeParts)
         {
-            int bookType = int.Parse(arrBlockTypeParts[0]);
-            BlockType blockTypeEnumeration = DetectBlockTypeEnumeration(bookType);
+            int blockTypeCode = int.Parse(arrBlockTypeParts[0]);
+            BlockType blockTypeEnumeration = DetectBlockTypeEnumeration(blockTypeCode);
 
             KeywordBlockType blockTypeMatches = new KeywordBlockType()
             {
@@ -1127,26 +1127,26 @@ namespace BussinessLogicForwardLayer
                 // entries too.
                 string bookContents = "," + reader.ReadToEnd() + ",";
                 string[] arrKeywordWords = null;
-                StringBuilder spaceSeparatedKeywordWords = null;
+                StringBuilder commaSeparatedKeywordWords = null;
                 string keywordWord = "";
                 for (int i = 0; i < arrKeywords.Length; i++)
                 {
                     keywordWord = arrKeywords[i];
                     if (keywordWord.Contains(','))
                     {
-                        spaceSeparatedKeywordWords = new StringBuilder();
+                        commaSeparatedKeywordWords = new StringBuilder();
                         arrKeywordWords = keywordWord.Split(',');
                         foreach (string currentWord in arrKeywordWords)
                         {
                             if (bookContents.Contains("," + currentWord + ","))
                             {
-                                spaceSeparatedKeywordWords.Append("," + currentWord);
+                                commaSeparatedKeywordWords.Append("," + currentWord);
                             }
                         }
-                        if (spaceSeparatedKeywordWords.Length == 0)
+                        if (commaSeparatedKeywordWords.Length == 0)
                             return false;
 
-                        arrTargetWords[i] = spaceSeparatedKeywordWords.ToString().TrimStart(',');
+                        arrTargetWords[i] = commaSeparatedKeywordWords.ToString().TrimStart(',');
                     }
                     else
                     {

@@ -14,8 +14,7 @@ namespace BussinessLogicForwardLayer
         {
             Dictionary<int, string> allCategories = new Dictionary<int, string>();
 
-            DelNotifyLine del1;
-            del1 = delegate(string line)
+            DelNotifyLine addCategory = delegate(string line)
             {
                 // The line needs at least two tab-separated fields, the first an integer.
                 string[] x = line.Split('\t');
@@ -25,7 +24,7 @@ namespace BussinessLogicForwardLayer
                 allCategories.Add(Int32.Parse(x[0]), x[1]);
             };
 
-            DataFile.ReadAllTBXRecords(DataPath.CategoryTBX, null, del1);
+            DataFile.ReadAllTBXRecords(DataPath.CategoryTBX, null, addCategory);
             return allCategories;
         }
 

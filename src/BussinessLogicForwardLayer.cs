@@ -304,9 +304,9 @@ namespace BussinessLogicForwardLayer
         /// A category view counts as available only when its TBX file exists and is not empty. This
         /// lets callers check before the constructor builds paths to files that are absent.
         /// </summary>
-        public static bool IsObjectValid(string bookID, BlockType hokmType)
+        public static bool IsObjectValid(string bookID, BlockType hadithType)
         {
-            string filePath = DataPath.Book_HadithTypeTBX(bookID, hokmType);
+            string filePath = DataPath.Book_HadithTypeTBX(bookID, hadithType);
             if (File.Exists(filePath)) { FileInfo f = new FileInfo(filePath); return f.Length > 0; }
             else return false;
 
@@ -476,8 +476,8 @@ namespace BussinessLogicForwardLayer
         {
             // Only the cleaned form is used for the root lookup, but the original input is what
             // gets stored in each returned entry.
-            string Word = ArabicText.RemoveAll_ExceptArabicChars(word);
-            Dictionary<string, string> dict_WordRoots_Notes = GetWordRootsAndNotes(Word);
+            string cleanedWord = ArabicText.RemoveAll_ExceptArabicChars(word);
+            Dictionary<string, string> dict_WordRoots_Notes = GetWordRootsAndNotes(cleanedWord);
             List<Mo3gamWord> listWords = new List<Mo3gamWord>();
             Mo3gamWordAttributes Wordattributes = Mo3gamWordAttributes.None;
 

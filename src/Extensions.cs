@@ -128,11 +128,11 @@ namespace BussinessLogicForwardLayer
             if (String.IsNullOrEmpty(word))
                 return null;
 
-            string[] keysVoaks = word.Split(',');
-            string[] retVal = new string[keysVoaks.Length];
-            for (int i = 0; i < keysVoaks.Length; i++)
+            string[] keys = word.Split(',');
+            string[] retVal = new string[keys.Length];
+            for (int i = 0; i < keys.Length; i++)
             {
-                retVal[i] = Helper.FindRecordByKey(DataPath.SearchBookTBX(bookID), keysVoaks[i], DataPath.SearchBook_IndexFile(bookID));
+                retVal[i] = Helper.FindRecordByKey(DataPath.SearchBookTBX(bookID), keys[i], DataPath.SearchBook_IndexFile(bookID));
             }
 
             return retVal;

@@ -333,7 +333,7 @@ namespace BussinessLogicForwardLayer
             string takhreeg_Text = "";
             string takhreeg_Hadith = "";
             string takhreeg_Key = "";
-            string takhreeg_quran = "";
+            string takhreeg_Marked = "";
 
             DS_Main.TakhreegDataTable takhreege_Data = null;
             #endregion
@@ -360,7 +360,7 @@ namespace BussinessLogicForwardLayer
                 for (Match m = r.Match(sentenceText); m.Success; m = r.Match(sentenceText, startIndex))
                 {
                     takhreeg_Text = "";
-                    takhreeg_quran = m.Value;
+                    takhreeg_Marked = m.Value;
                     takhreeg_Hadith = m.Value.Replace("/4", "").Trim();
                     // startFootnote is a document position: the sentence's Start plus the marker's
                     // offset inside the sentence text. It is the first character of the text that
@@ -435,16 +435,16 @@ namespace BussinessLogicForwardLayer
                         // Word's Find text has a length limit, so passages longer than 250
                         // characters are trimmed in the document first, closing marker included.
                         // The search then uses only the first 250 characters.
-                        if (takhreeg_quran.Length > 250)
+                        if (takhreeg_Marked.Length > 250)
                         {
-                            RemoveExceedingPartOfHadith(WinWordObj.my_doc.Range(ref startFootnote, ref end), takhreeg_quran, 250);
+                            RemoveExceedingPartOfHadith(WinWordObj.my_doc.Range(ref startFootnote, ref end), takhreeg_Marked, 250);
                             // After trimming, the sentence is fetched again by index because the
                             // old range no longer covers the shortened text.
                             rngSentence = WinWordObj.my_doc.Sentences.Item(sentIdx);
-                            rngSentence.Find.Text = takhreeg_quran.Substring(0, 250);
+                            rngSentence.Find.Text = takhreeg_Marked.Substring(0, 250);
                         }
                         else
-                            rngSentence.Find.Text = takhreeg_quran;
+                            rngSentence.Find.Text = takhreeg_Marked;
 
                         if (takhreeg_Hadith.Length > 250)
                         {
@@ -469,15 +469,15 @@ namespace BussinessLogicForwardLayer
                             // replacement, so the next regex search lines up with the text now in
                             // the document. For example, a 60-character match replaced by 56
                             // characters moves startIndex back by 4.
-                            sentenceText = sentenceText.Replace(takhreeg_quran, takhreeg_Hadith);
-                            startIndex = startIndex - takhreeg_quran.Length + takhreeg_Hadith.Length;
+                            sentenceText = sentenceText.Replace(takhreeg_Marked, takhreeg_Hadith);
+                            startIndex = startIndex - takhreeg_Marked.Length + takhreeg_Hadith.Length;
 
                             // The footnote range covers exactly the replacement text, which starts
                             // where the marker used to start.
                             endFootnote = (int)startFootnote + takhreeg_Hadith.Length;
                             // The sentence end moves by the same length change, so a later range
                             // for this sentence does not reach into the next one.
-                            end = (int)end - takhreeg_quran.Length + takhreeg_Hadith.Length;
+                            end = (int)end - takhreeg_Marked.Length + takhreeg_Hadith.Length;
                             Word.Range rngStrangers = WinWordObj.my_doc.Range(ref startFootnote, ref endFootnote);
                             rngStrangers.Select();
                             f = rngStrangers.Font;
@@ -970,8 +970,8 @@ namespace BussinessLogicForwardLayer
             int totalCount = DataFile.FindRecordByKey(DataPath.ClusterTBX, clusterID,
                                         DataPath.Cluster_IDIndexFile, 0, IndexingLevel.level0)
                                         .ToCluster().MokararatCount;
-            int soundCount = TakhreegCount(clusterID, sa7abyID);
-            return totalCount - soundCount;
+            int takhreegCount = TakhreegCount(clusterID, sa7abyID);
+            return totalCount - takhreegCount;
         }
         public static int TakhreegCount(string clusterID, string rawyID)
         {
@@ -1167,9 +1167,9 @@ namespace BussinessLogicForwardLayer
             Hadith = Hadith.Trim(' ');
             // The text before ':' is the part and the text after it is the page. For example, "3:
             // 45" gives "(ج3:ص45)". Input without ':' throws.
-            int indexOfSlash = Hadith.IndexOf(':');
-            string Part = Hadith.Substring(0, indexOfSlash).Trim();
-            string Page = Hadith.Substring(indexOfSlash + 1).Trim();
+            int indexOfColon = Hadith.IndexOf(':');
+            string Part = Hadith.Substring(0, indexOfColon).Trim();
+            string Page = Hadith.Substring(indexOfColon + 1).Trim();
             return "(ج" + Part + ":ص" + Page + ")";
         }
         private static object FormatHadithTakhreeg(List<string> lstTkhreeg)

@@ -22,32 +22,31 @@ namespace BussinessLogicForwardLayer
 
         public static void bllMarge3Details(DS_Main.Marage3DetailsDataTable marage3DetailsTable)
         {
-            DelNotifyLine del1;
-            del1 = delegate(string line)
+            DelNotifyLine addMarge3Details = delegate(string line)
             {
                 // Each line must hold at least ten tab-separated fields; fewer throws
                 // IndexOutOfRangeException, and a non-numeric ID or volume count throws
                 // FormatException.
-                string[] Marge3 = line.Split('\t');
+                string[] marge3Fields = line.Split('\t');
 
                 DS_Main.Marage3DetailsRow marage3DetailsRow = marage3DetailsTable.NewMarage3DetailsRow();
-                marage3DetailsRow.ID = Int32.Parse(Marge3[0]);
-                marage3DetailsRow.Marge3Name = Marge3[1];
-                marage3DetailsRow.Author = Marge3[2];
-                marage3DetailsRow.DeathYear = Marge3[3];
-                marage3DetailsRow.VolumeCount = Int32.Parse(Marge3[4]);
-                marage3DetailsRow.PublishPlace = Marge3[5];
-                marage3DetailsRow.PublishCity = Marge3[6];
-                marage3DetailsRow.PublishDate = Marge3[7];
-                marage3DetailsRow.PrintNo = Marge3[8];
-                marage3DetailsRow.Inspector = Marge3[9];
+                marage3DetailsRow.ID = Int32.Parse(marge3Fields[0]);
+                marage3DetailsRow.Marge3Name = marge3Fields[1];
+                marage3DetailsRow.Author = marge3Fields[2];
+                marage3DetailsRow.DeathYear = marge3Fields[3];
+                marage3DetailsRow.VolumeCount = Int32.Parse(marge3Fields[4]);
+                marage3DetailsRow.PublishPlace = marge3Fields[5];
+                marage3DetailsRow.PublishCity = marge3Fields[6];
+                marage3DetailsRow.PublishDate = marge3Fields[7];
+                marage3DetailsRow.PrintNo = marge3Fields[8];
+                marage3DetailsRow.Inspector = marge3Fields[9];
 
                 // A repeated ID fails here if the table keys on ID.
                 marage3DetailsTable.AddMarage3DetailsRow(marage3DetailsRow);
             };
 
             // The second argument is null.
-            DataFile.ReadAllTBXRecords(_pathTa3refatModule + @"\Marge3.tbx", null, del1);
+            DataFile.ReadAllTBXRecords(_pathTa3refatModule + @"\Marge3.tbx", null, addMarge3Details);
 
         }
     }

@@ -417,10 +417,10 @@ namespace BussinessLogicForwardLayer
                 };
 
                 // find the aya in Aya.tbx
-                string strAya = _path + @"Takhreeg\Aya.tbx";
+                string ayaTbxFile = _path + @"Takhreeg\Aya.tbx";
                 QuranAttributes key = QuranAttributes.Ayat;
                 var delAya = new DelNotifyAyaID(SearchAyaAttributes);
-                DataFile.ReadTBXRecordsByKeys(strAya, 1, new string[] { arrAya[i].Trim() }, FileLookupType.XPath,
+                DataFile.ReadTBXRecordsByKeys(ayaTbxFile, 1, new string[] { arrAya[i].Trim() }, FileLookupType.XPath,
                    key, false, delAya);
 
                 // tblCurrentAya is always a new table here, so this never returns; a part with no

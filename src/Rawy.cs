@@ -180,18 +180,18 @@ namespace BussinessLogicForwardLayer
         public static List<string> BLL_CheckRawySan3a(List<string> rawySan3a)
         {
             var outList = new List<string>();
-            var lstWasfOffsets = new HashSet<int>();
+            var lstSan3aOffsets = new HashSet<int>();
             for (int i = 0; i < rawySan3a.Count; i++)
             {
-                if (lstWasfOffsets.Count == 0)
+                if (lstSan3aOffsets.Count == 0)
                 {
-                    lstWasfOffsets.UnionWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Rawy_San3aIndexFile, rawySan3a[i], FileLookupType.SubString));
+                    lstSan3aOffsets.UnionWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Rawy_San3aIndexFile, rawySan3a[i], FileLookupType.SubString));
                 }
                 else
                 {
-                    lstWasfOffsets.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Rawy_San3aIndexFile, rawySan3a[i], FileLookupType.SubString));
+                    lstSan3aOffsets.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Rawy_San3aIndexFile, rawySan3a[i], FileLookupType.SubString));
                 }
-                if (lstWasfOffsets.Count!=0 && lstWasfOffsets.Count!=-1)
+                if (lstSan3aOffsets.Count!=0 && lstSan3aOffsets.Count!=-1)
                 {
                     if (i > rawySan3a.Count - 1) continue;
                     outList.Add(rawySan3a[i]);
@@ -795,9 +795,9 @@ namespace BussinessLogicForwardLayer
             DataAccessLayer.Rawy.DAL_StatisticsAtraf(Sa7abyID, Sa7abaCount, StatAtrafTable);
         }
 
-        public static void BLL_StatisticsHokm(int Sa7abyID, int HokmType, DS_Main.StatisticsHokmDataTable StatAtrafTable)
+        public static void BLL_StatisticsHokm(int Sa7abyID, int HokmType, DS_Main.StatisticsHokmDataTable StatHokmTable)
         {
-            DataAccessLayer.Rawy.DAL_StatisticsHokm(Sa7abyID,HokmType, StatAtrafTable);
+            DataAccessLayer.Rawy.DAL_StatisticsHokm(Sa7abyID,HokmType, StatHokmTable);
         }
 
         /// <summary>
@@ -1000,10 +1000,10 @@ namespace BussinessLogicForwardLayer
             for (int i = 0; i < parts.Length; i++)
             {
                 DS_Main.DistinctTabkaRow dr = Table.NewDistinctTabkaRow();
-                byte theinOut = 0;
-                if (Byte.TryParse(parts[i].Split('\t')[0].Trim(), out theinOut))
+                byte tabka = 0;
+                if (Byte.TryParse(parts[i].Split('\t')[0].Trim(), out tabka))
                 {
-                    dr.Tabka = theinOut;
+                    dr.Tabka = tabka;
                     Table.Rows.Add(dr);
                 }
             }
