@@ -113,45 +113,45 @@ namespace BussinessLogicForwardLayer
                 // Hamzas are stripped before lookup so the input matches the normalized index
                 // keys; the cleaned name is written back into the caller's object.
                 RequestedAlem.Name = ArabicText.RemoveHamazaat(RequestedAlem.Name);
-                var Nameconparments = RequestedAlem.Name.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                var nameParts = RequestedAlem.Name.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
-                // A name of only spaces is skipped above, so Nameconparments holds at least one word.
-                alemIndexies.UnionWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_NameIndexFile, Nameconparments[0], FileLookupType.EqualTO));
-                for (int i = 1; i < Nameconparments.Length; i++)
-                    alemIndexies.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_NameIndexFile, Nameconparments[i], FileLookupType.EqualTO));
+                // A name of only spaces is skipped above, so nameParts holds at least one word.
+                alemIndexies.UnionWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_NameIndexFile, nameParts[0], FileLookupType.EqualTO));
+                for (int i = 1; i < nameParts.Length; i++)
+                    alemIndexies.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_NameIndexFile, nameParts[i], FileLookupType.EqualTO));
 
 
                 // Same split as the name lookup above; the word list is shared by the remaining
                 // four indexes.
-                var Shohconparments = RequestedAlem.Name.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                var shohraParts = RequestedAlem.Name.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 HashSet<int> tempIndexies = new HashSet<int>();
 
-                tempIndexies.UnionWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_ShohraaaaIndexFile, Shohconparments[0], FileLookupType.EqualTO));
-                for (int i = 1; i < Shohconparments.Length; i++)
-                    tempIndexies.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_ShohraaaaIndexFile, Shohconparments[i], FileLookupType.EqualTO));
+                tempIndexies.UnionWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_ShohraaaaIndexFile, shohraParts[0], FileLookupType.EqualTO));
+                for (int i = 1; i < shohraParts.Length; i++)
+                    tempIndexies.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_ShohraaaaIndexFile, shohraParts[i], FileLookupType.EqualTO));
 
                 alemIndexies.UnionWith(tempIndexies);
                 // The temp set is cleared between indexes so one index's matches never intersect
                 // with another's.
                 tempIndexies.Clear();
 
-                tempIndexies.UnionWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_badeelIndexFile, Shohconparments[0], FileLookupType.EqualTO));
-                for (int i = 1; i < Shohconparments.Length; i++)
-                    tempIndexies.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_badeelIndexFile, Shohconparments[i], FileLookupType.EqualTO));
+                tempIndexies.UnionWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_badeelIndexFile, shohraParts[0], FileLookupType.EqualTO));
+                for (int i = 1; i < shohraParts.Length; i++)
+                    tempIndexies.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_badeelIndexFile, shohraParts[i], FileLookupType.EqualTO));
 
                 alemIndexies.UnionWith(tempIndexies);
                 tempIndexies.Clear();
 
-                tempIndexies.UnionWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_RawyShohraIndexFile, Shohconparments[0], FileLookupType.EqualTO));
-                for (int i = 1; i < Shohconparments.Length; i++)
-                    tempIndexies.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_RawyShohraIndexFile, Shohconparments[i], FileLookupType.EqualTO));
+                tempIndexies.UnionWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_RawyShohraIndexFile, shohraParts[0], FileLookupType.EqualTO));
+                for (int i = 1; i < shohraParts.Length; i++)
+                    tempIndexies.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_RawyShohraIndexFile, shohraParts[i], FileLookupType.EqualTO));
 
                 alemIndexies.UnionWith(tempIndexies);
                 tempIndexies.Clear();
 
-                tempIndexies.UnionWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_lakbIndexFile, Shohconparments[0], FileLookupType.EqualTO));
-                for (int i = 1; i < Shohconparments.Length; i++)
-                    tempIndexies.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_lakbIndexFile, Shohconparments[i], FileLookupType.EqualTO));
+                tempIndexies.UnionWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_lakbIndexFile, shohraParts[0], FileLookupType.EqualTO));
+                for (int i = 1; i < shohraParts.Length; i++)
+                    tempIndexies.IntersectWith(DALFS.Helper.OffsetsByIndexKey(DataPath.Alem_lakbIndexFile, shohraParts[i], FileLookupType.EqualTO));
 
                 alemIndexies.UnionWith(tempIndexies);
 
